@@ -729,7 +729,7 @@ public class PowerUpManager : MonoBehaviour
             return;
         }
 
-        if (QuizManager.Instance.CurrentGameplay == QuizManager.CurrentGameplayType.HangMan) 
+        if (QuizManager.Instance.CurrentGameplay == QuizManager.CurrentGameplayType.Hangman) 
         {
             OnDeleteKeyButtonClicked();
         } 
@@ -746,7 +746,7 @@ public class PowerUpManager : MonoBehaviour
             return;
         }
 
-        if (QuizManager.Instance.CurrentGameplay == QuizManager.CurrentGameplayType.HangMan) 
+        if (QuizManager.Instance.CurrentGameplay == QuizManager.CurrentGameplayType.Hangman) 
         {
             OnAskAudienceHangmanClicked();
         } 
@@ -763,7 +763,7 @@ public class PowerUpManager : MonoBehaviour
             return;
         }
 
-        if (QuizManager.Instance.CurrentGameplay == QuizManager.CurrentGameplayType.HangMan) 
+        if (QuizManager.Instance.CurrentGameplay == QuizManager.CurrentGameplayType.Hangman) 
         {
             GetAllAnswerHangman();
         } 
@@ -1222,7 +1222,7 @@ public class PowerUpManager : MonoBehaviour
     private void CheckGameplayStatus()
     {
         //Hangman and multiple choice the same
-        if(QuizManager.Instance.CategoryGameplay == QuizManager.CurrentGameplayType.HangMan)
+        if(QuizManager.Instance.CategoryGameplay == QuizManager.CurrentGameplayType.Hangman)
         {
             //Set Interactable
             if(_deleteKeyUseCount > 0)
@@ -1340,7 +1340,7 @@ public class PowerUpManager : MonoBehaviour
 
     private void CheckPowerUpStatus()
     {
-        if(QuizManager.Instance.CurrentGameplay == QuizManager.CurrentGameplayType.HangMan)
+        if(QuizManager.Instance.CurrentGameplay == QuizManager.CurrentGameplayType.Hangman)
         {
             answer                  = QuizManager.Instance.GetCurentAnswer();
             filledAnswer            = QuizManager.Instance.GetFilledAnswer();

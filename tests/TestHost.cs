@@ -1,0 +1,62 @@
+// Test helpers: each test starts a clean engine on a fresh persistent folder and drives a scene
+// with the example's commands.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Example;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public abstract class SceneTest : IDisposable
+    {
+        protected readonly string DataPath;
+
+        protected SceneTest()
+        {
+            DataPath = Path.Combine(Path.GetTempPath(), "quiz-tests", Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+            Engine.Echo = false;
+            Engine.Reset();
+            Host.Setup();
+        }
+
+        /// <summary>Loads a scene and runs its first frame.</summary>
+        protected void Load(string scene)
+        {
+            Host.Load(scene);
+            Engine.Step();
+        }
+
+        /// <summary>Runs commands and returns what they printed.</summary>
+        protected string Run(params string[] commands)
+        {
+            var sb = new StringBuilder();
+            foreach (var c in commands) sb.Append(Host.Execute(c));
+            return sb.ToString();
+        }
+
+        protected string Screen(string path = "") { return Host.Show(path); }
+
+        protected bool Logged(string text) { lock (Engine.Logs) return Engine.Logs.Any(l => l.Contains(text)); }
+
+        protected string[] Errors() { lock (Engine.Logs) return Engine.Logs.Where(l => l.StartsWith("[error]")).ToArray(); }
+
+        /// <summary>Ends the session as a restart would: quit saves, then a clean engine on the same data.</summary>
+        protected void Restart()
+        {
+            PlayerPrefs.Save();
+            Engine.Reset();
+        }
+
+        public virtual void Dispose()
+        {
+            Engine.Reset();
+            try { Directory.Delete(DataPath, true); } catch (Exception) { }
+        }
+    }
+}
