@@ -29,7 +29,12 @@ namespace Example
             Scenes.Register();
         }
 
-        public static void Load(string scene) { Engine.LoadScene(scene); }
+        /// <summary>Loads a scene and runs its first frame.</summary>
+        public static void Load(string scene)
+        {
+            Engine.LoadScene(scene);
+            Engine.Step();
+        }
 
         public static void Shutdown() { PlayerPrefs.Save(); }
 
@@ -59,7 +64,7 @@ namespace Example
                 case "show":
                     return Show(rest);
                 case "scene":
-                    Engine.LoadScene(rest);
+                    Load(rest);
                     return "";
                 case "pause":
                     Engine.Broadcast("OnApplicationPause", true);

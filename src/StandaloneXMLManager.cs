@@ -663,6 +663,7 @@ public class StandaloneXMLManager : MonoBehaviour
             CategoryButtonList[editCategoryIndex].GetComponent<StandaloneCategoryButton>().EditProperty(newCategoryName, newPointToUnlock);
             EditCategory();
             EditWindow.SetActive(false);
+            currentDisplay = displayedInfo.displayCategories;
         }
         
     }
@@ -688,6 +689,7 @@ public class StandaloneXMLManager : MonoBehaviour
             QuestionList[editQuestionIndex].GetComponent<StandaloneQuestionInfo>().EditProperty(newSongTitle, newCorrectAnswer);
             EditQuestion();
             EditQuestionWindow.SetActive(false);
+            currentDisplay = displayedInfo.displayQuestions;
         }
         
     }
@@ -889,7 +891,7 @@ public class StandaloneXMLManager : MonoBehaviour
                 {
                     newOtherAnswer.Add(otherAnswer.Attributes["answerText"].Value);
                 }
-                AddNewQuestion(new QuestionsXML.QuestionInfo(questionInfo.Attributes["questionText"].Value,questionInfo.Attributes["correct"].Value, questionInfo.Attributes["songUrl"].Value, newOtherAnswer));
+                AddNewQuestion(new QuestionsXML.QuestionInfo(questionInfo.Attributes["questionText"].Value,questionInfo.Attributes["correct"].Value, questionInfo.Attributes["songUrl"].Value, newOtherAnswer) { SongTitle = questionInfo.Attributes["title"] != null ? questionInfo.Attributes["title"].Value : string.Empty });
             }
             categoryIndex++;
         }
@@ -1082,9 +1084,9 @@ public class StandaloneXMLManager : MonoBehaviour
 
     private void AddNewQuestion()
     {
-        // The new question is built from newQuestionText, the correct answer, the url and the
-        // shared wrong-answer list.
-        myTarget.CategoryList[categoryIndex].Questions.Add(new QuestionsXML.QuestionInfo(newQuestionText, newCorrectAnswer,newSongUrl,newOtherAnswer));
+        // The new question is built from newQuestionText, the correct answer, the url, the shared
+        // wrong-answer list and the entered song title.
+        myTarget.CategoryList[categoryIndex].Questions.Add(new QuestionsXML.QuestionInfo(newQuestionText, newCorrectAnswer,newSongUrl,newOtherAnswer) { SongTitle = newSongTitle });
     }
 
     private void AddNewQuestion(QuestionsXML.QuestionInfo newQuestion)

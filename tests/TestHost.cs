@@ -22,15 +22,26 @@ namespace Tests
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
             Engine.Echo = false;
             Engine.Reset();
+            ResetStandIns();
             Host.Setup();
         }
 
-        /// <summary>Loads a scene and runs its first frame.</summary>
-        protected void Load(string scene)
+        /// <summary>Stand-ins keep static state across scenes, as their SDKs do; each test starts clean.</summary>
+        static void ResetStandIns()
         {
-            Host.Load(scene);
-            Engine.Step();
+            Social.AllowSignIn = false;
+            Social.Active = null;
+            Billing.BillingStore.PayRequests = false;
+            Billing.BillingStore.Requests.Clear();
+            UnityEngine.Analytics.Analytics.RecordedEvents.Clear();
+            GameAnalyticsSDK.GameAnalytics.RecordedEvents.Clear();
+            GoogleAnalyticsV4.LoggedEvents.Clear();
+            OneSignal.Tags.Clear();
+            OneSignal.PostedNotifications.Clear();
         }
+
+        /// <summary>Loads a scene and runs its first frame.</summary>
+        protected void Load(string scene) { Host.Load(scene); }
 
         /// <summary>Runs commands and returns what they printed.</summary>
         protected string Run(params string[] commands)

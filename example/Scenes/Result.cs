@@ -1,4 +1,5 @@
-// Scene Result: built in code as the engine's scene file would hold it.
+// Scene Result (3): ResultManager with the score text, Retry and Main Menu.
+using SellaVan;
 using UnityEngine;
 
 namespace Example
@@ -7,6 +8,11 @@ namespace Example
     {
         static void BuildResult()
         {
+            var canvas = Build.Obj("Canvas");
+            var manager = Build.Add<ResultManager>("ResultManager");
+            manager.Score = Build.Text("Score", canvas);
+            manager.RetryButton = Build.Button("RetryButton", canvas, "Retry");
+            manager.MainMenuButton = Build.Button("MainMenuButton", canvas, "Main Menu");
         }
     }
 }

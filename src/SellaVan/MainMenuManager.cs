@@ -136,6 +136,10 @@ namespace SellaVan
 
         void OnLogoutClicked()
         {
+            GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+            if(GooglePlayMenu != null)
+                GooglePlayMenu.SetActive(false);
+            OnLogoutComplete();
         }
 
         /// <summary>

@@ -52,6 +52,7 @@ namespace SellaVan
 			
 			notification["include_player_ids"] = new List<string>() { _usrID };
 			notification["send_after"] = System.DateTime.Now.ToUniversalTime().AddSeconds(30).ToString("U");
+			OneSignal.PostNotification(notification, SuccessPost, FailedPost);
 		}
 		
 		private void SuccessPost (Dictionary<string, object> additionalData)

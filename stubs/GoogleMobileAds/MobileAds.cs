@@ -1,6 +1,7 @@
-// Stand-in for the mobile ads SDK (GoogleMobileAds.Api): test ads. A load completes on a later
-// frame with OnAdLoaded; Show raises opening, (for a video: started, rewarded,) closed on the next
-// frame, after which the ad must be loaded again.
+// Stand-in for the mobile ads SDK (GoogleMobileAds.Api): test ads. A load completes with OnAdLoaded
+// at the start of the second frame after the request (as a network answer, never before the
+// requesting scene's Start has run); Show raises opening, (for a video: started, rewarded,) closed
+// on the next frame, after which the ad must be loaded again.
 using System;
 using UnityEngine;
 
@@ -23,6 +24,11 @@ namespace GoogleMobileAds.Api
     {
     }
 
+    internal static class AdLoad
+    {
+        internal static void Complete(Action loaded) { Engine.Later(() => Engine.Later(loaded)); }
+    }
+
     public class InterstitialAd
     {
         private readonly string _adUnitId;
@@ -42,7 +48,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            Engine.Later(() =>
+            AdLoad.Complete(() =>
             {
                 if (_destroyed)
                     return;
@@ -96,7 +102,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request, string adUnitId)
         {
             _adUnitId = adUnitId;
-            Engine.Later(() =>
+            AdLoad.Complete(() =>
             {
                 _loaded = true;
                 Debug.Log("RewardBasedVideoAd: test video loaded for " + _adUnitId);

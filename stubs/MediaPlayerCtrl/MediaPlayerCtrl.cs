@@ -1,7 +1,6 @@
 // Stand-in for the video/audio player plugin (MediaPlayerCtrl): nothing is decoded or heard.
 // Load(url) of a file:// URL whose file exists makes the player READY on its next Update, which
-// then runs the OnReady handlers (a missing file gives ERROR); Play/Stop are logged, and
-// LoadedFile/IsPlaying tell the host what plays.
+// then runs the OnReady handlers (a missing file gives ERROR); Play and Stop are logged.
 using System.IO;
 using UnityEngine;
 
@@ -26,10 +25,6 @@ public class MediaPlayerCtrl : MonoBehaviour
     private bool _preparing;
     private float _position;
 
-    /// <summary>The loaded file's name, or null.</summary>
-    public string LoadedFile { get { return _path == null ? null : Path.GetFileName(_path); } }
-    public bool IsPlaying { get { return _state == MEDIAPLAYER_STATE.PLAYING; } }
-
     public void Load(string url)
     {
         _path = url.StartsWith("file://") ? url.Substring("file://".Length) : url;
@@ -52,7 +47,7 @@ public class MediaPlayerCtrl : MonoBehaviour
         if (_state == MEDIAPLAYER_STATE.NOT_READY || _state == MEDIAPLAYER_STATE.ERROR)
             return;
         _state = MEDIAPLAYER_STATE.PLAYING;
-        Debug.Log("MediaPlayerCtrl: playing " + LoadedFile);
+        Debug.Log("MediaPlayerCtrl: playing " + Path.GetFileName(_path));
     }
 
     public void Stop()
@@ -61,7 +56,7 @@ public class MediaPlayerCtrl : MonoBehaviour
             return;
         _state = MEDIAPLAYER_STATE.STOPPED;
         _position = 0f;
-        Debug.Log("MediaPlayerCtrl: stopped " + LoadedFile);
+        Debug.Log("MediaPlayerCtrl: stopped " + Path.GetFileName(_path));
     }
 
     public MEDIAPLAYER_STATE GetCurrentState()

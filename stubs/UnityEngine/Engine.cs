@@ -128,7 +128,7 @@ namespace UnityEngine
         internal static IEnumerable<Object> FindObjectsOfType(Type type)
         {
             return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components)
-                .Where(c => !c.destroyed && type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabledFlag))
+                .Where(c => !c.destroyed && type.IsInstanceOfType(c))
                 .OrderBy(c => c.order).Cast<Object>().ToList();
         }
 

@@ -82,11 +82,14 @@ namespace UnityEngine.EventSystems
     {
         static EventSystem currentSystem;
         [NonSerialized] GameObject selected;
+        [NonSerialized] int selectedFrame;
 
         public static EventSystem current { get { return currentSystem; } set { currentSystem = value; } }
         public GameObject currentSelectedGameObject { get { return selected; } }
-        public void SetSelectedGameObject(GameObject go) { selected = go; }
-        public void SetSelectedGameObject(GameObject go, BaseEventData data) { selected = go; }
+        public void SetSelectedGameObject(GameObject go) { selected = go; selectedFrame = Time.frameCount; }
+        public void SetSelectedGameObject(GameObject go, BaseEventData data) { SetSelectedGameObject(go); }
+        /// <summary>An input field selected during a frame takes focus at that frame's end, as the engine activates it late.</summary>
+        internal bool HasFocus(GameObject go) { return selected == go && selectedFrame < Time.frameCount; }
 
         void OnEnable() { if (currentSystem == null) currentSystem = this; }
         void OnDisable() { if (currentSystem == this) currentSystem = null; }
@@ -182,7 +185,7 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public bool isFocused { get { return EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject; } }
+        public bool isFocused { get { return EventSystem.current != null && EventSystem.current.HasFocus(gameObject); } }
         public void ActivateInputField() { Select(); }
         public void DeactivateInputField() { }
         public void MoveTextEnd(bool shift) { }

@@ -27,9 +27,9 @@ namespace SellaVan.Extension
 					break;
 				case JSONObject.Type.NUMBER:
 					if(content.list[i].useInt)
-						result.Add(content.keys[i], (float)content.list[i].i);
+						result.Add(content.keys[i], content.list[i].i);
 					else
-						result.Add(content.keys[i], (int)content.list[i].n);
+						result.Add(content.keys[i], content.list[i].n);
 					break;
 				// Nested objects stay as JSONObject here, while arrays become ArrayList.
 				case JSONObject.Type.OBJECT:
