@@ -82,7 +82,9 @@ namespace Example
 
         static string Type(string rest)
         {
+            // The path ends at the first space where it names an object, so names may hold spaces.
             var space = rest.IndexOf(' ');
+            while (space >= 0 && GameObject.Find(rest.Substring(0, space)) == null) space = rest.IndexOf(' ', space + 1);
             var path = space < 0 ? rest : rest.Substring(0, space);
             var text = space < 0 ? "" : rest.Substring(space + 1);
             var go = GameObject.Find(path);
@@ -125,7 +127,7 @@ namespace Example
             var text = go.GetComponent<Text>();
             if (text != null && !string.IsNullOrEmpty(text.text)) yield return "\"" + text.text.Replace("\n", "\\n") + "\"";
             var input = go.GetComponent<InputField>();
-            if (input != null) yield return "input:\"" + input.text + "\"";
+            if (input != null) yield return "input:\"" + input.text + "\"" + (EventSystem.current != null && EventSystem.current.currentSelectedGameObject == go ? " selected" : "");
             var button = go.GetComponent<Button>();
             if (button != null) yield return button.interactable ? "button" : "button(off)";
             var animation = go.GetComponent<UnityEngine.Animation>();

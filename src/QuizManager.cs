@@ -1656,13 +1656,6 @@ public class QuizManager : MonoBehaviour
             }
 
         }
-
-        // On the last skipped question, the index is pushed to the end so the next advance reaches
-        // the end handling in GetQuestionInfo.
-        if (SaveLoadHangman.NextSkippedQuestionIndex < 0 && _isOnSkippedQuestion)
-        {
-            _questionIndex = QuestionDB.Question.Count;
-        }
     }
 
     private void EnterHangman()
@@ -2004,10 +1997,11 @@ public class QuizManager : MonoBehaviour
                 OnQuestionFinished();
             }
             AnimationManager.Instance.ExitPowerUpEffect(2);
-            // Resets state and prepares the next question now; it is shown after Next.
+            // Resets state and prepares the next question now; it is shown after Next. A question
+            // from the skip queue moves past the end, where the next skipped one or the end is taken.
             _isLoadData = false;
             _wrongCount = 0;
-            _questionIndex++;
+            _questionIndex = _isOnSkippedQuestion ? QuestionDB.Question.Count : _questionIndex + 1;
             GetQuestionInfo();
         }
         else
@@ -2050,7 +2044,7 @@ public class QuizManager : MonoBehaviour
         AnimationManager.Instance.ExitPowerUpEffect(2);
         _isLoadData = false;
         _wrongCount = 0;
-        _questionIndex++;
+        _questionIndex = _isOnSkippedQuestion ? QuestionDB.Question.Count : _questionIndex + 1;
         GetQuestionInfo();
     }
 

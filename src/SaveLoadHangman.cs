@@ -27,7 +27,10 @@ public class SaveLoadHangman : MonoBehaviour {
 
 	public static int GetSkippedQuestionDataCount(int categoryIndex)
 	{
-		return 0;
+		if(!ObscuredPrefs.HasKey("CATEGORY_" + categoryIndex))
+			return 0;
+
+		return ObscuredPrefs.GetString("CATEGORY_" + categoryIndex).Split(new string[]{","}, System.StringSplitOptions.None).Length;
 	}
 
 	/// <summary>

@@ -509,11 +509,12 @@ public class StandaloneXMLManager : MonoBehaviour
         newCorrectAnswer = NewCorrectAnswerInput.text;
         newSongUrl = NewSongUrlInput.text;
 
-        // Copies each field's text into the slot with the same index. This relies on
-        // newOtherAnswer holding at least as many entries as OtherAnswerList.
+        // Refills the list from the fields, one entry per field, since a confirmed question edit
+        // leaves the edit window's answers in it.
+        newOtherAnswer.Clear();
         for(int i= 0;i<OtherAnswerList.Count;i++)
         {
-            newOtherAnswer[i] = OtherAnswerList[i].GetComponent<InputField>().text;
+            newOtherAnswer.Add(OtherAnswerList[i].GetComponent<InputField>().text);
         }
         bool IsValid = IsQuestionValid();
         if (IsValid){
@@ -675,8 +676,8 @@ public class StandaloneXMLManager : MonoBehaviour
         newCorrectAnswer = EditCorrectAnswerInput.text;
         newSongUrl = EditSongUrlInput.text;
         // The edit window's wrong answers go through the same newOtherAnswer list the checks read.
-        // That list is rebuilt from the edit fields here, so it no longer matches the add-question
-        // fields one to one.
+        // That list is rebuilt from the edit fields here; adding a question rebuilds it from the
+        // add-question fields in turn.
         newOtherAnswer.Clear();
         for(int i = 0;i<OtherAnswerListOnEdit.Count;i++)
         {
@@ -712,8 +713,8 @@ public class StandaloneXMLManager : MonoBehaviour
         // After the Add, the field that used to be last sits at Count-2. It now tabs forward into
         // the new field instead of the song title.
         OtherAnswerList[OtherAnswerList.Count - 2].GetComponent<SwitchTab>().ChangeNext(OtherAnswerList[OtherAnswerList.Count - 1].GetComponent<InputField>());
-        // newOtherAnswer keeps one entry per field in OtherAnswerList. OnAddQuestionClicked writes
-        // into it by index, so both lists must grow together.
+        // newOtherAnswer keeps one entry per field in OtherAnswerList, so the remove button can drop
+        // the last entry with its field.
         newOtherAnswer.Add(string.Empty);
         // Example: a holder 300 high and 40-high fields. The holder grows to 340 once the spawn
         // point sits 300 or more below its start.

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using Example;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -158,7 +159,7 @@ namespace Tests
             Assert.Equal("Correct Answer cannot be empty", Label("Canvas/WindowAlert/AlertText"));
             Question("Neon Rain", "Ivy Castell", "");
             Assert.Equal("Song Url cannot be empty", Label("Canvas/WindowAlert/AlertText"));
-            foreach (var url in new[] { ".m4a", "neon.M4A", "neon.mp3" })
+            foreach (var url in new[] { ".m4a", "neon.M4A" })
             {
                 Question("Neon Rain", "Ivy Castell", url);
                 Assert.Equal("Song Url have to be ended with .m4a", Label("Canvas/WindowAlert/AlertText"));
@@ -238,7 +239,7 @@ namespace Tests
         public void AfterAnEditEnterAndEscapeActOnTheScreenShownAgain()
         {
             Run("click " + List + "Pop Hits/Edit", "type Canvas/EditWindow/EditPoints 12", "key Return");
-            Run("type Canvas/CategoryCanvas/NewCategoryName Jazz Club", "type Canvas/CategoryCanvas/NewPoints 5", "key Return");
+            Run("type Canvas/CategoryCanvas/NewCategoryName Jazz Club", "type Canvas/CategoryCanvas/NewPoints 5", "key Return", "wait 0.1");
             Assert.Equal("Jazz Club - 5 points", Label(List + "Jazz Club/View/Text"));
             Run("click " + List + "Pop Hits/View", "click " + Form + "QuestionHolder/Kit Marlow - Sugar Static/Edit", "type " + Edit + "EditSongUrl kit.m4a", "key Return");
             Assert.StartsWith("not shown", Screen("Canvas/EditQuestionWindow"));

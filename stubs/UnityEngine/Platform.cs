@@ -132,7 +132,8 @@ namespace UnityEngine
         public string text { get; private set; }
         public byte[] bytes { get; private set; }
         public TextAsset(string text) { this.text = text; bytes = Encoding.UTF8.GetBytes(text); }
-        internal TextAsset(string name, byte[] data) { this.name = name; bytes = data; text = Encoding.UTF8.GetString(data); }
+        /// <summary>The text is decoded as the engine does: a byte-order mark picks the encoding and is left out.</summary>
+        internal TextAsset(string name, byte[] data) { this.name = name; bytes = data; text = new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd(); }
     }
 
     public class Texture : Object
