@@ -17,14 +17,14 @@ namespace Example
 
         public static bool Quit { get { return Engine.QuitRequested; } }
 
-        /// <summary>Starts the web stand-in, sets WWW_REDIRECT to it and registers the scenes.</summary>
+        /// <summary>Starts the web stand-in, points WWW_REDIRECT at it unless the setting is given, and registers the scenes.</summary>
         public static void Setup()
         {
             if (Web == null)
             {
                 Web = new WebStandIn();
                 Web.Start();
-                Environment.SetEnvironmentVariable("WWW_REDIRECT", "https://itunes.apple.com=" + Web.Url + ";http://itunes.apple.com=" + Web.Url);
+                if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("WWW_REDIRECT"))) Environment.SetEnvironmentVariable("WWW_REDIRECT", "https://itunes.apple.com=" + Web.Url + ";http://itunes.apple.com=" + Web.Url);
             }
             Scenes.Register();
         }

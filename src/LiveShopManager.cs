@@ -148,17 +148,11 @@ public class LiveShopManager : MonoBehaviour
 			AnimationManager.Instance.EnterOutOfLiveLabel();
 		}
 		
-		// This runs after the score branch and overrides the cover and button state set there, so
-		// whether a video is loaded decides last.
+		// With no video loaded the ad offer is off, whatever the score branch set.
 		if (!AdsManager.IsVideoReady)
 		{
 			WatchAdsCover.SetActive(true);
 			WatchAdsButton.interactable = false;
-		}
-		else
-		{
-			WatchAdsCover.SetActive(false);
-			WatchAdsButton.interactable = true;
 		}
 		
 		AudioManager.Instance.StopAmbiencePlayer();
@@ -224,11 +218,6 @@ public class LiveShopManager : MonoBehaviour
 			WatchAdsCover.SetActive(true);
 			WatchAdsButton.interactable = false;
 		}
-		else
-		{
-			WatchAdsCover.SetActive(false);
-			WatchAdsButton.interactable = true;
-		}
 		AnimationManager.Instance.EnterOutOfLiveLabel();
 	}
 	
@@ -254,6 +243,7 @@ public class LiveShopManager : MonoBehaviour
 		{
 			ChangeWatchAdsLimit(WatchAdsLimit);
 			ObscuredPrefs.SetInt("xqkwIne", WatchAdsLimit);
+			LiveManager.Instance.OldTime = System.DateTime.UtcNow;
 			WatchAdsCover.SetActive(false);
 			WatchAdsButton.interactable = true;
 		}

@@ -1601,6 +1601,13 @@ public class QuizManager : MonoBehaviour
                     AnswersLine[i].gameObject.SetActive(false);
                 }
             }
+
+            // A question back from the skip queue was prepared before Next reset the keys, so its
+            // pressed keys are disabled again here.
+            if (_isOnSkippedQuestion)
+            {
+                RefreshAnswerText();
+            }
         }
         else if (QuestionDB.Gameplay[_questionIndex] == "multipleChoice")
         {

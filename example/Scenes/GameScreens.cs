@@ -73,7 +73,7 @@ namespace Example
             }
             var isNew = Build.Text("New", prefab, "NEW");
             var chest = Build.Button("Chest", prefab);
-            var chestAnimation = Build.Animation(chest.gameObject, "Idle", "Shake");
+            Build.Animation(chest.gameObject, "Idle", "Shake").GetClip("Shake").wrapMode = WrapMode.Loop;
             var open = Build.Add<Image>("OpenChest", prefab).gameObject;
             Build.Text("Burst", open, "*");
             var openAnimation = Build.Animation(open, "Idle", "Open");
@@ -268,6 +268,7 @@ namespace Example
         {
             var panel = Build.Obj(name, root);
             var light = Build.Animation(Build.Add<Image>("Light", panel).gameObject, "Loop", "Enter", "Exit");
+            light.GetClip("Loop").wrapMode = WrapMode.Loop;
             var text = Build.Text("Complete", panel, label);
             complete = Build.Animation(text.gameObject, "Enter", "Exit");
             quiz.NextQuestionButton[index] = Build.Button("Next", text.gameObject, "Next");

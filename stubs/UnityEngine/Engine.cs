@@ -208,8 +208,8 @@ namespace UnityEngine
 
         static void HierarchyChanged(GameObject go, bool active)
         {
-            var list = new List<GameObject>();
-            CollectActive(go.transform, list);
+            var list = new List<GameObject> { go };
+            foreach (var child in go.transform.children.ToList()) CollectActive(child, list);
             if (active)
             {
                 foreach (var c in list.SelectMany(g => g.components).ToList())
