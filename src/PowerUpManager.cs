@@ -1046,9 +1046,12 @@ public class PowerUpManager : MonoBehaviour
         filledAnswer                    = QuizManager.Instance.GetFilledAnswer();
         pressedLetter                   = QuizManager.Instance.GetPressedLetter();
 
-        if (CheckInteractableKeyboardButtonCount() <= 1) 
+        // Equal when no unpressed key is left outside the answer, so no wrong letter can be drawn.
+        isEqual                         = true;
+        for (int i = 0; i < pressedLetter.Length; i++)
         {
-            isEqual                     = true;
+            if (pressedLetter[i] == false && answer.IndexOf((char)(65 + i)) < 0)
+                isEqual                 = false;
         }
 
         //Get Correct Answer
@@ -1063,8 +1066,8 @@ public class PowerUpManager : MonoBehaviour
         correctAnswer                   = answer[correct];
 
 
-        // With at most one unpressed key left, all bubbles show the correct letter and the blank
-        // wrong letter is never shown.
+        // With no wrong key left, all bubbles show the correct letter and the blank wrong letter
+        // is never shown.
         if(isEqual)
         {
             ChangeAudienceText(correctAnswer, ' ', true, true, true);

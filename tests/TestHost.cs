@@ -1,8 +1,10 @@
 // Test helpers: each test starts a clean engine on a fresh persistent folder and drives a scene
 // with the example's commands.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Example;
 using UnityEngine;
@@ -22,8 +24,25 @@ namespace Tests
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
             Engine.Echo = false;
             Engine.Reset();
+            ResetScripts();
             ResetStandIns();
             Host.Setup();
+        }
+
+        static Dictionary<FieldInfo, object> initialEvents;
+
+        /// <summary>
+        /// A new process starts the scripts' static events with their initial handlers only; tests
+        /// share one process, so each start and restart drops what destroyed objects left behind.
+        /// </summary>
+        static void ResetScripts()
+        {
+            if (initialEvents == null)
+                initialEvents = typeof(QuizManager).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+                    .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly)
+                    .ToDictionary(f => f, f => f.GetValue(null));
+            foreach (var pair in initialEvents) pair.Key.SetValue(null, pair.Value);
         }
 
         /// <summary>Stand-ins keep static state across scenes, as their SDKs do; each test starts clean.</summary>
@@ -62,6 +81,7 @@ namespace Tests
         {
             PlayerPrefs.Save();
             Engine.Reset();
+            ResetScripts();
         }
 
         public virtual void Dispose()
