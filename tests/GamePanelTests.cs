@@ -108,8 +108,6 @@ namespace Tests
         [Fact]
         public void G21_InterstitialAfterThreeReturns()
         {
-            // Earlier tests' AdsManagers never unsubscribe (the game loads Game once per run).
-            QuizManager.OnBackToCategoryEvent = delegate { };
             Open();
             for (int i = 1; i <= 4; i++)
             {

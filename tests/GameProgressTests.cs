@@ -74,7 +74,7 @@ namespace Tests
             Assert.NotNull(Find("Canvas/Quiz/CategoryComplete"));
             Assert.Equal(3, SaveLoadHangman.GetCompletedCategoryStatus(0));
             Assert.False(SaveLoadHangman.IsSkippedQuestionExist(0));
-            Assert.Empty(Errors().Where(e => !e.Contains("'SpineManager'")));
+            Assert.Empty(Errors());
         }
 
         // G10/G11 rule: leaving on the last question back from the skip queue saves it under its own

@@ -78,8 +78,7 @@ namespace Tests
             Assert.NotNull(Find("Canvas/Option"));
             Assert.Equal("120", Text("Canvas/Score/Stars"));
             Assert.Contains("sound:CategoryMenu", Screen("AudioManager/Music"));
-            // An earlier test's SpineManager never unsubscribes from the static events.
-            Assert.Empty(Errors().Where(e => !e.Contains("'SpineManager'")));
+            Assert.Empty(Errors());
         }
 
         // G2: a button per category; locks from flags and points, shown by unlockPreviousIndex,

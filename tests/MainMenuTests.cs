@@ -5,7 +5,6 @@ using SellaVan;
 using SellaVan.MoreGames;
 using SellaVan.Util;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Xunit;
 
 namespace Tests
@@ -17,18 +16,6 @@ namespace Tests
         {
             public bool Completed;
             public override void OnLogoutComplete() { Completed = true; }
-        }
-
-        public MainMenuTests() { SignedOut(); }
-
-        public override void Dispose() { SignedOut(); base.Dispose(); }
-
-        /// <summary>Sign-in state is static in the stand-ins: tests start and leave it signed out and refused.</summary>
-        internal static void SignedOut()
-        {
-            Social.AllowSignIn = false;
-            ((LocalUser)PlayGamesPlatform.Instance.localUser).SetAuthenticated(false);
-            Social.Active = null;
         }
 
         [Fact] // M1

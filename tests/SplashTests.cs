@@ -7,10 +7,6 @@ namespace Tests
 {
     public class SplashTests : SceneTest
     {
-        public SplashTests() { MainMenuTests.SignedOut(); }
-
-        public override void Dispose() { MainMenuTests.SignedOut(); base.Dispose(); }
-
         [Fact] // S1
         public void S1_VersionPassesSignInRefusedThenSkippedNextLaunch()
         {
@@ -37,7 +33,6 @@ namespace Tests
             Assert.Equal(0, PlayerPrefs.GetInt("skiplogin"));
 
             Restart();
-            MainMenuTests.SignedOut();
             Load("Splash");
             Run("wait 1");
             Assert.True(Logged("Social: sign-in refused"));

@@ -49,6 +49,7 @@ namespace Tests
         static void ResetStandIns()
         {
             Social.AllowSignIn = false;
+            ((UnityEngine.SocialPlatforms.LocalUser)GooglePlayGames.PlayGamesPlatform.Instance.localUser).SetAuthenticated(false);
             Social.Active = null;
             Billing.BillingStore.PayRequests = false;
             Billing.BillingStore.Requests.Clear();
@@ -76,12 +77,13 @@ namespace Tests
 
         protected string[] Errors() { lock (Engine.Logs) return Engine.Logs.Where(l => l.StartsWith("[error]")).ToArray(); }
 
-        /// <summary>Ends the session as a restart would: quit saves, then a clean engine on the same data.</summary>
+        /// <summary>Ends the session as a restart would: quit saves, then a clean engine and stand-ins on the same data.</summary>
         protected void Restart()
         {
             PlayerPrefs.Save();
             Engine.Reset();
             ResetScripts();
+            ResetStandIns();
         }
 
         public virtual void Dispose()
