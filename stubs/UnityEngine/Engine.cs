@@ -308,7 +308,6 @@ namespace UnityEngine
                 clone.name = sourceGo.name + "(Clone)";
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component) CopyFields((Component)pair.Key, (Component)pair.Value, map);
-                clone.markedPrefab = false;
                 if (parent != null) Reparent(clone.transform, parent);
                 if (position.HasValue) clone.transform.position = position.Value;
             }
@@ -361,13 +360,6 @@ namespace UnityEngine
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
-            }
-            var srcRt = src as RectTransform;
-            if (srcRt != null)
-            {
-                var dstRt = (RectTransform)dst;
-                dstRt.sizeDelta = srcRt.sizeDelta;
-                dstRt.anchoredPosition = srcRt.anchoredPosition;
             }
             if (src is Behaviour) ((Behaviour)dst).enabledFlag = ((Behaviour)src).enabledFlag;
         }
@@ -554,8 +546,6 @@ namespace UnityEngine
                 if (c.destroyed || !c.started || !c.enabledFlag || !c.gameObject.activeInHierarchy) continue;
                 Send(c, "Update");
             }
-            foreach (var c in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<IEngineHooks>().ToList())
-                Guard(c.Tick);
 
             foreach (var co in coroutines.ToList())
             {
@@ -605,12 +595,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Engine components that follow enable, disable and frames themselves.</summary>
+    /// <summary>Engine components that follow enable and disable themselves.</summary>
     internal interface IEngineHooks
     {
         void Enabled();
         void Disabled();
-        void Tick();
     }
 
     /// <summary>Values that copy themselves when their component is instantiated.</summary>

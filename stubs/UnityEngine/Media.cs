@@ -63,7 +63,6 @@ namespace UnityEngine
 
         void IEngineHooks.Enabled() { if (playOnAwake && clip != null && playedAt < 0) Play(); }
         void IEngineHooks.Disabled() { Stop(); }
-        void IEngineHooks.Tick() { }
     }
 
     public class AnimationClip : Object
@@ -161,6 +160,5 @@ namespace UnityEngine
 
         void IEngineHooks.Enabled() { if (playAutomatically) Play(); }
         void IEngineHooks.Disabled() { playing = null; }
-        void IEngineHooks.Tick() { }
     }
 }
