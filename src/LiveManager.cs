@@ -518,7 +518,10 @@ public class LiveManager : MonoBehaviour
             if (CurrentLive >= ChoiceDamage)
             {
                 CurrentLive -= ChoiceDamage;
-                RefreshLiveLabel(false, CurrentLive);
+                for (int i = CurrentLive; i < CurrentLive + ChoiceDamage; i++)
+                {
+                    RefreshLiveLabel(false, i);
+                }
 
                 if (!_isRecovering && this != null)
                 {

@@ -1060,9 +1060,9 @@ public class PowerUpManager : MonoBehaviour
         char correctAnswer              = ' ';
         do 
         {
-            // Draws until it lands on a letter position not yet filled.
+            // Draws until it lands on a letter position not yet filled, if one is left.
             correct                     = UnityEngine.Random.Range(0, filledAnswer.Count);
-        } while (filledAnswer[correct] == true);
+        } while (filledAnswer[correct] == true && filledAnswer.IndexOf(false) >= 0);
         correctAnswer                   = answer[correct];
 
 

@@ -565,14 +565,17 @@ public class QuizManager : MonoBehaviour
 
     public void SaveSkipData()
     {
-        SaveSkipData(false);
+        if (CanSkip())
+        {
+            SaveSkipData(false);
+        }
     }
 
     /// <summary>
     /// Stores the question as skipped, without the wrong and perfect counts. Unless the player is
-    /// leaving for the category screen, it then advances. _isUsingSkip makes OnNextQuestionClicked
-    /// step the index and prepare the next question, work that a correct answer does in its own
-    /// handler.
+    /// leaving for the category screen, it then advances with no wrongs counted. _isUsingSkip
+    /// makes OnNextQuestionClicked step the index and prepare the next question, work that a correct
+    /// answer does in its own handler.
     /// </summary>
     public void SaveSkipData(bool isBackToCategory)
     {
@@ -603,6 +606,7 @@ public class QuizManager : MonoBehaviour
         {
             Debug.Log("Next Question");
             _isUsingSkip = true;
+            _wrongCount = 0;
             OnNextQuestionClicked();
         }
     }
@@ -951,6 +955,12 @@ public class QuizManager : MonoBehaviour
         // The points were added when the track was found missing, so the count animates from the
         // value before them.
         RefreshScoreText((long)GameData.Score - HangmanCompletePoint[0]);
+        // A lost last track has already finished the category, so its end label shows.
+        if (_isQuizFinished)
+        {
+            OnNextQuestionClicked();
+            return;
+        }
         RefreshQuestionInfo();
         LoadNextAudio();
 

@@ -45,9 +45,9 @@ namespace Tests
             Assert.Null(Find("Canvas/Quiz/Stars/Star3"));
         }
 
-        // G11: the skipped question is queued and the next shows; after the last question it comes back
-        // with its letters and keys, can be finished and ends the category; progress leaves skipped
-        // ones out; CanSkip refuses to skip the only one left.
+        // G11: the skipped question is queued and the next shows with no wrongs; after the last question
+        // it comes back with its letters and keys, can be finished and ends the category; progress
+        // leaves skipped ones out; Skip refuses to skip the only one left.
         [Fact]
         public void G11_SkippedQuestionComesBackAndEndsCategory()
         {
@@ -58,6 +58,7 @@ namespace Tests
             Assert.Equal(1, SaveLoadHangman.GetSkippedQuestionDataCount(0));
             Assert.Equal("Name the singer of this tune.", Text("Canvas/Quiz/Question"));
             Assert.Equal("1/3", Text("Canvas/Quiz/Progress"));
+            Assert.NotNull(Find("Canvas/Quiz/Stars/Star3"));
             Keys("MIRASOLVEG");
             Next();
             Assert.Equal("2/3", Text("Canvas/Quiz/Progress"));
@@ -67,12 +68,14 @@ namespace Tests
             Assert.Equal("3/3", Text("Canvas/Quiz/Progress"));
             Assert.Equal(new[] { "L", "", "", "", "", "", "" }, Boxes());
             Assert.Contains("button(off)", Screen("Canvas/Quiz/Keyboard/Letters/Z"));
-            Assert.False(Quiz.CanSkip());
+            Run("click Canvas/Quiz/Skip", "wait 1");
+            Assert.Equal("3/3", Text("Canvas/Quiz/Progress"));
+            Assert.Equal(new[] { "L", "", "", "", "", "", "" }, Boxes());
             Keys("UNAVEX");
             Assert.Equal("Luna Vex", Text("Canvas/Quiz/PerfectAnswer/ITunes/Singer"));
             Next();
-            Assert.NotNull(Find("Canvas/Quiz/CategoryComplete"));
-            Assert.Equal(3, SaveLoadHangman.GetCompletedCategoryStatus(0));
+            Assert.NotNull(Find("Canvas/Quiz/CategoryPerfect"));
+            Assert.Equal(4, SaveLoadHangman.GetCompletedCategoryStatus(0));
             Assert.False(SaveLoadHangman.IsSkippedQuestionExist(0));
             Assert.Empty(Errors());
         }

@@ -174,6 +174,24 @@ namespace Tests
             Assert.Equal("3/3", Text("Canvas/Quiz/Progress"));
         }
 
+        // G4 rule: a lost last track ends the category; nothing is saved, so it starts again at 1/3.
+        [Fact]
+        public void LostLastTrackEndsTheCategory()
+        {
+            ObscuredPrefs.SetString("aEjd091", "0001");
+            Start("Rock Anthems");
+            Choose(true);
+            Next();
+            Choose(true);
+            Next();
+            Run("click Canvas/Popups/TrackLost/Panel/Next", "wait 1");
+            Assert.NotNull(Find("Canvas/Quiz/CategoryComplete"));
+            Assert.Equal(3, SaveLoadHangman.GetCompletedCategoryStatus(3));
+            Run("click Canvas/Quiz/Back", "wait 1", "click " + Content + "Rock Anthems", "wait 1");
+            Assert.Equal("1/3", Text("Canvas/Quiz/Progress"));
+            Assert.Empty(Errors());
+        }
+
         // G5: a wrong letter counts, costs a life, shows the label and a star less; the word scores by
         // wrong count and shows the song; a right letter opens its boxes on both lines.
         [Fact]
@@ -197,8 +215,8 @@ namespace Tests
             Assert.Equal(new[] { "", "I", "", "", "", "", "", "", "", "I", "" }, Boxes());
         }
 
-        // G6: a wrong choice costs ChoiceDamage lives and disables it; the right one scores; too few
-        // lives opens the out-of-lives shop instead.
+        // G6, G12: a wrong choice costs ChoiceDamage lives, all gone from the bar, and disables it; the
+        // right one scores; too few lives opens the out-of-lives shop instead.
         [Fact]
         public void G6_MultipleChoice()
         {
@@ -207,6 +225,9 @@ namespace Tests
             Start("Pop Hits");
             Choose(false);
             Assert.Equal(3, LiveManager.Instance.CurrentLive);
+            Run("wait 1");
+            Assert.Null(Find("Canvas/LiveBar/Slot3/Left"));
+            Assert.NotNull(Find("Canvas/LiveBar/Slot2/Left"));
             Assert.Single(Quiz.AnswerButtonUI, a => !a.thisButton.interactable);
             Choose(true);
             Assert.Equal(10L, (long)GameData.Score);

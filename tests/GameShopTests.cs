@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Billing;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -130,6 +131,22 @@ namespace Tests
             Run("click " + PowerUps + "AskAudience", "wait 3.5");
             Assert.Single(Audience().Distinct());
             Assert.Contains(Audience()[0], "LUNAVEX");
+        }
+
+        // G14 rule: the audience still answers once the last word is complete (the draw hung).
+        [Fact]
+        public void AskAudienceAfterTheLastWordIsComplete()
+        {
+            Start("Warm Up");
+            Keys("LUNAVEX");
+            Next();
+            Keys("MIRASOLVEG");
+            Next();
+            Keys("ODAFERN");
+            Assert.True(Task.Run(() => Run("click " + PowerUps + "AskAudience", "wait 3.5")).Wait(10000));
+            Assert.Contains(Audience(), s => "ODA FERN".Contains(s));
+            Next();
+            Assert.NotNull(Find("Canvas/Quiz/CategoryPerfect"));
         }
 
         // G15, G14: no stock opens the shop; a tier asks to confirm; only a test's payment adds stock,
