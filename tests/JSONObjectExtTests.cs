@@ -18,6 +18,10 @@ namespace Tests
             ArrayList list = (ArrayList)table["list"];
             Assert.Equal(new object[] { "a", 7L, 0.5f }, list.GetRange(0, 3).ToArray());
             Assert.Equal(1002L, ((Hashtable)list[3])["id"]);
+
+            ArrayList grid = (ArrayList)new JSONObject("{\"grid\":[[1,2],[3]]}").ToHashtable()["grid"];
+            Assert.Equal(new object[] { 1L, 2L }, ((ArrayList)((Hashtable)grid[0])[0]).ToArray());
+            Assert.Equal(new object[] { 3L }, ((ArrayList)((Hashtable)grid[1])[1]).ToArray());
         }
     }
 }

@@ -67,7 +67,7 @@ namespace SellaVan.Extension
 					break;
 				case JSONObject.Type.ARRAY:
 					Hashtable tmpTable = new Hashtable();
-					tmpTable.Add(arrayContent.keys[i], ParseArrayData(page));
+					tmpTable.Add(i, ParseArrayData(page));
 					result.Add(tmpTable);
 					break;
 				// Any other element, such as a boolean or null, is kept as its string form.
