@@ -29,8 +29,7 @@ public class StandaloneQuestionInfo : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// Subscribes on every enable but unsubscribes only after a load event fires, so repeated
-		// enables before that stack handlers.
+		// Subscribes on every enable; OnDisable or the first load event that follows unsubscribes.
 		Object.FindObjectOfType<StandaloneXMLManager>().questionViewed += OnQuestionLoaded;
 		if (XMLManager == null)
 		{
@@ -46,6 +45,11 @@ public class StandaloneQuestionInfo : MonoBehaviour
 			DeleteButton.onClick.RemoveAllListeners();
 			DeleteButton.onClick.AddListener(OnDeleteClicked);
 		}
+	}
+
+	private void OnDisable()
+	{
+		XMLManager.questionViewed -= OnQuestionLoaded;
 	}
 
 	private void OnEditClicked()

@@ -485,12 +485,16 @@ public class StandaloneXMLManager : MonoBehaviour
     }
 
     /// <summary>
-    /// int.Parse throws on empty or non-numeric text, so the check below never runs for that input.
+    /// Empty or non-numeric points are refused with the alert before the other checks run.
     /// </summary>
     private void OnAddCategoryClicked()
     {
         newCategoryName = NewCategoryNameInput.text;
-        newPointToUnlock = int.Parse(NewPointToUnlockInput.text);
+        if (!int.TryParse(NewPointToUnlockInput.text, out newPointToUnlock))
+        {
+            ShowAlert("Point to unlock must be a number");
+            return;
+        }
         bool IsValid = IsCategoryValid();
         if (IsValid)
         {
@@ -658,7 +662,11 @@ public class StandaloneXMLManager : MonoBehaviour
     private void OnConfirmEdit()
     {
         newCategoryName = EditCategoryNameInput.text;
-        newPointToUnlock = int.Parse(EditPointToUnlockInput.text);
+        if (!int.TryParse(EditPointToUnlockInput.text, out newPointToUnlock))
+        {
+            ShowAlert("Point to unlock must be a number");
+            return;
+        }
         bool IsValid = IsCategoryValid();
         if (IsValid){
             CategoryButtonList[editCategoryIndex].GetComponent<StandaloneCategoryButton>().EditProperty(newCategoryName, newPointToUnlock);
@@ -814,7 +822,7 @@ public class StandaloneXMLManager : MonoBehaviour
         {
             CategoryButtonList[i].transform.position = LastButtonLocation.position;
             CategoryButtonList[i].GetComponent<StandaloneCategoryButton>().CategoryIndex = i;
-            LastButtonLocation.position = new Vector3(LastButtonLocation.position.x, LastButtonLocation.position.y - _heightDifference, LastButtonLocation.position.z);
+            LastButtonLocation.localPosition = new Vector3(LastButtonLocation.localPosition.x, LastButtonLocation.localPosition.y - _heightDifference, LastButtonLocation.localPosition.z);
         }
     }
 
@@ -941,7 +949,7 @@ public class StandaloneXMLManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Point fields reset to "0" rather than empty so the int.Parse calls on them succeed.
+    /// Point fields reset to "0" rather than empty so they read as a number.
     /// </summary>
     private void ClearCategoryInputField()
     {

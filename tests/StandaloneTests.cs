@@ -102,9 +102,10 @@ namespace Tests
             Run("click Canvas/WindowAlert/OkButton", "key Escape");
             Assert.StartsWith("not shown", Screen("Canvas/EditWindow"));
 
-            // Points are parsed before any check: text that is not a number throws and adds nothing.
+            // Points that are not a number are refused with the alert and add nothing.
             Run("type Canvas/CategoryCanvas/NewCategoryName Odd", "type Canvas/CategoryCanvas/NewPoints ten", "click Canvas/CategoryCanvas/AddCategoryButton");
-            Assert.Contains(Errors(), e => e.Contains("FormatException"));
+            Assert.Equal("Point to unlock must be a number", Label("Canvas/WindowAlert/AlertText"));
+            Assert.Empty(Errors());
             Assert.Equal(27, Data.CategoryList.Count);
         }
 

@@ -33,7 +33,7 @@ namespace SellaVan.UI
                 OKButton.onClick.AddListener(OnOKClicked);
                 
                 if(OKButtonText == null)
-                    OKButtonText = OKButton.GetComponent<Text>();
+                    OKButtonText = OKButton.GetComponentInChildren<Text>();
 
                 _okButtonOriPos = OKButton.transform.localPosition;
             }
