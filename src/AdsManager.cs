@@ -79,6 +79,7 @@ public class AdsManager :  MonoBehaviour
 			inters.OnAdOpening -= HandleInterstitialOpened;
 			inters.OnAdClosed -= HandleInterstitialClosed;
 			inters.OnAdLeavingApplication -= HandleInterstitialLeftApplication;
+			inters.Destroy();
 		}
 		inters = new InterstitialAd(adUnitId);
 		
@@ -129,6 +130,7 @@ public class AdsManager :  MonoBehaviour
 			rewardVideo.OnAdLeavingApplication -= HandleRewardBasedVideoLeftApplication;
 			_rewardBasedEventHandlerSet = false;
 		}
+		QuizManager.OnBackToCategoryEvent -= ShowInterstitial;
 	}
 
 	void OnLevelWasLoaded(int level)

@@ -46,6 +46,8 @@ public class LiveManager : MonoBehaviour
 
     private bool _isRecovering;
 
+    private Coroutine _recoverLive;
+
     private int _shieldPowerUpCount;
 
     private bool _isInit;
@@ -353,7 +355,7 @@ public class LiveManager : MonoBehaviour
         {
             _isRecovering = true;
             RecoveryLabel.SetActive(true);
-            StartCoroutine(RecoverLive(false));
+            _recoverLive = StartCoroutine(RecoverLive(false));
         }
         else
         {
@@ -490,10 +492,11 @@ public class LiveManager : MonoBehaviour
                 RefreshLiveLabel(false, CurrentLive);
 
                 // Only one recovery coroutine may run at a time. A second one would count down
-                // twice as fast.
+                // twice as fast, so one still waiting its tick after a refill is stopped first.
                 if (!_isRecovering && this != null)
                 {
-                    StartCoroutine(RecoverLive(true));
+                    if (_recoverLive != null) StopCoroutine(_recoverLive);
+                    _recoverLive = StartCoroutine(RecoverLive(true));
                 }
 
                 if (CurrentLive <= 0)
@@ -525,7 +528,8 @@ public class LiveManager : MonoBehaviour
 
                 if (!_isRecovering && this != null)
                 {
-                    StartCoroutine(RecoverLive(true));
+                    if (_recoverLive != null) StopCoroutine(_recoverLive);
+                    _recoverLive = StartCoroutine(RecoverLive(true));
                 }
 
                 if (CurrentLive <= 0)

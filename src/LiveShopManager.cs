@@ -221,8 +221,14 @@ public class LiveShopManager : MonoBehaviour
 		AnimationManager.Instance.EnterOutOfLiveLabel();
 	}
 	
+	/// <summary>
+	/// A video that loads while the shop is open turns the offer on only where the shop's own checks
+	/// (score, full lives, daily limit) allow it.
+	/// </summary>
 	public void EnableWatchAds()
 	{
+		if (GameData.TotalScore < MinFreeScore || LiveManager.Instance.CurrentLive == LiveManager.Instance.MaxLive || _watchAdsLimit <= 0) return;
+		
 		WatchAdsCover.SetActive(false);
 		WatchAdsButton.interactable = true;
 	}

@@ -134,7 +134,7 @@ public class PowerUpManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unsubscribes the question and quiz-start handlers added in Start, so the static events do
+    /// Unsubscribes the question, quiz-start and curtain handlers added in Start, so the static events do
     /// not call into a destroyed object.
     /// </summary>
     private void OnDestroy () 
@@ -148,6 +148,8 @@ public class PowerUpManager : MonoBehaviour
 
 
         QuizManager.OnNextQuestionEvent                         -= ResetHintPowerUp;
+
+        QuizManager.OnCurtainOpened                             -= DailyReward;
 
         // Clears the static reference only if it still points to this object, so a newer instance
         // is kept.
@@ -220,7 +222,8 @@ public class PowerUpManager : MonoBehaviour
                 randomChoiceOne                                 = Random.Range(0, UsePowerUpLabel.Length);
                 // The order here is 0 = delete key, 1 = get-all-answer, 2 = ask audience, which
                 // differs from the 0/1/2 order used by CheckAvailability and the shop.
-                // UsePowerUpLabel must follow this order. At most 10 draws are made.
+                // UsePowerUpLabel must follow this order. At most 10 draws are made; if all miss,
+                // no prompt shows this time.
                 if(randomChoiceOne == 0 && _deleteKeyUseCount > 0)
                     isSelected                                  = true;
                 else if(randomChoiceOne == 1 && _getAllAnswerUseCount > 0)
@@ -231,6 +234,7 @@ public class PowerUpManager : MonoBehaviour
                     isSelected                                  = false;
                 _whileCount++;
             } while(!isSelected && _whileCount < 10);
+            if(!isSelected) return;
             UsePowerUpLabel[randomChoiceOne].SetActive(true);
             StartCoroutine(DelayedHide(UsePowerUpLabel[randomChoiceOne]));
         }
@@ -806,7 +810,7 @@ public class PowerUpManager : MonoBehaviour
             answer = QuizManager.Instance.GetCurentAnswer();
             filledAnswer = QuizManager.Instance.GetFilledAnswer();
             yield return null;
-        } while(answer == null && filledAnswer == null);
+        } while(answer == null || filledAnswer == null);
         int index = -1;
         for (int i = 0; i < answer.Length; i++)
         {

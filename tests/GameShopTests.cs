@@ -55,7 +55,8 @@ namespace Tests
             Assert.Empty(BillingStore.Requests);
         }
 
-        // G13: no ad past the day's limit; a new day resets it once, not at every opening.
+        // G13: no ad past the day's limit, nor once the next video loads after the day's last ad;
+        // a new day resets it once, not at every opening.
         [Fact]
         public void G13_DailyAdLimit()
         {
@@ -76,6 +77,15 @@ namespace Tests
             Run(Heart, "wait 1");
             Assert.Equal(2, Stock("xqkwIne"));
             Assert.True(On(Shop + "WatchAd"));
+
+            Run("pause");
+            Restart();
+            ObscuredPrefs.SetInt("rB3Mmwm", 8);
+            ObscuredPrefs.SetInt("xqkwIne", 1);
+            Open();
+            Run(Heart, "wait 1", "click " + Shop + "WatchAd", Heart, "wait 0.2");
+            Assert.Equal(0, Stock("xqkwIne"));
+            Assert.False(On(Shop + "WatchAd"));
         }
 
         // G14: hangman: delete strikes wrong keys for free, the audience speaks after 3 s, the missing
