@@ -120,7 +120,7 @@ public class AlphabetButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
       else {
         thisImage.color = QuizManager.Instance.WrongColor;
         if (strips == null) strips = transform.GetChild(1).gameObject;
-        strips.SetActive(false);
+        strips.SetActive(true);
       }
     }
 

@@ -56,6 +56,8 @@ public class AnimationManager : MonoBehaviour
     /// Clearing it ends the running loop after its current wait.
     /// </summary>
     private bool _isAnimatingCirlces;
+    private Coroutine _animateCirclesCoroutine;
+    private Coroutine _keyboardDeactive;
 
     private float _delayCirclesAnimation;
 
@@ -416,13 +418,26 @@ public class AnimationManager : MonoBehaviour
     private void StartAnimateCircles()
     {
         _delayCirclesAnimation = FirstDelay;
-        StartCoroutine(AnimateCircles());
+        _animateCirclesCoroutine = StartCoroutine(AnimateCircles());
     }
 
+    /// <summary>
+    /// Stops the running loop at once and hides the circles, so a quiz started right after begins
+    /// a single new loop.
+    /// </summary>
     private void StopAnimatingCirlces()
     {
         _isAnimatingCirlces = false;
-        StopCoroutine(AnimateCircles());
+        if (_animateCirclesCoroutine != null)
+        {
+            StopCoroutine(_animateCirclesCoroutine);
+        }
+
+        for (int a = 0; a < CirclesAnimation.Length; a++)
+        {
+            CirclesAnimation[a].gameObject.SetActive(false);
+            CirclesAnimation[a].Stop();
+        }
     }
 
     /// <summary>
@@ -438,7 +453,7 @@ public class AnimationManager : MonoBehaviour
         {
             _isAnimatingCirlces = true;
             // The flag is checked only between sweeps, so up to one full cycle may still play
-            // after it is cleared.
+            // after it is cleared; StopAnimatingCirlces therefore also stops this coroutine.
             while (_isAnimatingCirlces)
             {
                 while (circleCounter < CirclesAnimation.Length)
@@ -556,6 +571,10 @@ public class AnimationManager : MonoBehaviour
 
     public void EnterKeyboardLabel()
     {
+        if (_keyboardDeactive != null)
+        {
+            StopCoroutine(_keyboardDeactive);
+        }
         KeyboardAnimation.gameObject.SetActive(true);
 
         KeyboardAnimation.clip = keyboardState[1].clip;
@@ -567,7 +586,7 @@ public class AnimationManager : MonoBehaviour
         // The same pattern runs in all Exit methods below. The coroutine is started before the
         // clip is swapped, and it waits the exit clip's length so the object stays active while
         // the clip plays.
-        StartCoroutine(DelayDeactive(KeyboardAnimation.gameObject, keyboardState[2].clip.length));
+        _keyboardDeactive = StartCoroutine(DelayDeactive(KeyboardAnimation.gameObject, keyboardState[2].clip.length));
 
         KeyboardAnimation.clip = keyboardState[2].clip;
         KeyboardAnimation.Play();

@@ -38,9 +38,12 @@ public class KeyboardManager : MonoBehaviour {
 			ChangeKeyboardButtonLetter.onClick.AddListener (OnChangeKeyboardClicked);
 		}
 
-		// Subscribed here but never removed in this class, so the static event keeps a reference
-		// to this component after it is destroyed.
+		// Removed in OnDestroy, so the static event keeps no reference to a destroyed component.
 		QuizManager.OnNextQuestionEvent += ResetKeyboard;
+	}
+
+	void OnDestroy () {
+		QuizManager.OnNextQuestionEvent -= ResetKeyboard;
 	}
 
 	/// <summary>

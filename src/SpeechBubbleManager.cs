@@ -162,6 +162,11 @@ public class SpeechBubbleManager : MonoBehaviour
             HideAllBubbles();
 
             _isIdle = false;
+            if (_isHidingCoroutineRunning)
+            {
+                StopCoroutine(_hideBubbles);
+            }
+
             CountBubblesChance(GreenBubbles, GreenText, CorrectSpeech);
             _hideBubbles = StartCoroutine(HideBubbles(GreenBubbles, 3.0f, true));
         }
@@ -354,8 +359,8 @@ public class SpeechBubbleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears _isHidingCoroutineRunning without having set it, so finishing this one can also clear
-    /// the flag while a tracked hide is still pending.
+    /// Untracked: leaves _isHidingCoroutineRunning to the tracked hide, so a pending one can still
+    /// be stopped.
     /// </summary>
     private IEnumerator HideBubbles(GameObject[] bubbles, float delay)
     {
@@ -365,8 +370,6 @@ public class SpeechBubbleManager : MonoBehaviour
         {
             bubbles[i].SetActive(false);
         }
-
-        _isHidingCoroutineRunning = false;
     }
 
     /// <summary>

@@ -76,6 +76,24 @@ public class SpineManager : MonoBehaviour
         }
     }
 
+    // Static events would keep calling a destroyed manager after the scene is reloaded.
+    void OnDestroy()
+    {
+        QuizManager.OnCurtainOpened -= OpenCurtain;
+        QuizManager.OnCurtainOpened -= StartAnimating;
+
+        QuizManager.OnQuestionFinished -= OnQuestionFinished;
+        QuizManager.OnQuestionFinishedPerfect -= OnQuestionFinished;
+
+        QuizManager.OnAnswerWrongEvent -= OnAnswerWrong;
+        QuizManager.OnAnswerWrongChoiceEvent -= OnAnswerWrong;
+
+        QuizManager.OnBackToCategoryEvent -= StopAnimating;
+        QuizManager.OnNextQuestionEvent -= OnNextQuestion;
+
+        LiveManager.OnLiveChange -= CheckTrioLestariState;
+    }
+
     /// <summary>
     /// Maps lives to a mood state by share of MaxLive, using integer maths: with MaxLive 5, 3+
     /// gives state 1, 2 gives state 2, 1 gives state 3 and 0 gives state 4. The idle only changes
@@ -138,8 +156,8 @@ public class SpineManager : MonoBehaviour
         CheckTrioLestariState();
         ChangeAnimationTrioLestari("0" + _trioLestariState + string.Empty + Idle);
         QuizManager.OnCurtainOpened -= StartAnimating;
-        // Each call adds one more OnNextQuestion handler, so going back to the category screen
-        // repeatedly adds duplicates.
+        // Removed first so each return to the category screen keeps a single OnNextQuestion handler.
+        QuizManager.OnNextQuestionEvent -= OnNextQuestion;
         QuizManager.OnNextQuestionEvent += OnNextQuestion;
     }
 

@@ -45,6 +45,17 @@ namespace Tests
             Assert.Null(Find("Canvas/Quiz/Stars/Star3"));
         }
 
+        // G10 rule: coming back before the circle sweep ends leaves one sweep, so at most two circles pulse at once.
+        [Fact]
+        public void ComingBackMidSweepRunsOneCircleSweep()
+        {
+            Start("Warm Up");
+            Run("click Canvas/Quiz/Back", "wait 0.2", "click " + Content + "Warm Up");
+            var pulsing = Enumerable.Range(0, 60).Select(i => Run("wait 0.034") + Screen("Canvas/Quiz/Circles"))
+                .Max(s => s.Split("anim:Pulse").Length - 1);
+            Assert.Equal(2, pulsing);
+        }
+
         // G11: the skipped question is queued and the next shows with no wrongs; after the last question
         // it comes back with its letters and keys, can be finished and ends the category; progress
         // leaves skipped ones out; Skip refuses to skip the only one left.
