@@ -145,6 +145,7 @@ public class CategoryButton : MonoBehaviour {
       TreasureChest.gameObject.SetActive(false);
       TreasureOpenChest.gameObject.SetActive(true);
       NewNotificationIcon.SetActive(false);
+      CompletionStarSetActive(3, true);
     }
     else if (tempInt >= 4) {
       TreasureChest.GetComponent<Image>().color = Color.white;
@@ -344,6 +345,7 @@ public class CategoryButton : MonoBehaviour {
     else {
       Debug.LogError("Download JSON failed with error: " + www.error);
     }
+    www.Dispose();
 
     _jsonCount++;
 

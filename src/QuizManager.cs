@@ -250,7 +250,7 @@ public class QuizManager : MonoBehaviour
 
         if (ScoreText != null)
         {
-            GameData.Score = (ObscuredLong)ObscuredPrefs.GetInt("GmoUQSu", 0);
+            GameData.Score = (ObscuredLong)ObscuredPrefs.GetLong("GmoUQSu", 0);
             ScoreText.text = string.Empty + GameData.Score;
         }
 
@@ -358,11 +358,14 @@ public class QuizManager : MonoBehaviour
         }
     }
 
-    void OnApplicatonQuit()
+    void OnApplicationQuit()
     {
         AudioManager.DeleteAllAudio();
         SaveLiveAndTime();
-        SaveData();
+        if (CanvasQuiz.activeInHierarchy)
+        {
+            SaveData();
+        }
     }
 
     void OnApplicationPause(bool pauseStatus)
@@ -535,6 +538,11 @@ public class QuizManager : MonoBehaviour
     /// </summary>
     public void SaveData()
     {
+        // A finished quiz has nothing left to save; HandleQuizFinished has already cleared its save.
+        if (_isQuizFinished)
+        {
+            return;
+        }
         _isUsingLoadData = true;
         if (CurrentGameplay == CurrentGameplayType.Hangman)
         {

@@ -50,9 +50,7 @@ public class SaveLoadHangman : MonoBehaviour {
 
 		if(LoadedCategoryData.Count > 1)
 		{
-			// Only the first character of the next entry is read, so "7|..." gives 7 and "12|..."
-			// gives 1.
-			NextSkippedQuestionIndex = int.Parse(LoadedCategoryData[1][0].ToString());
+			NextSkippedQuestionIndex = int.Parse(LoadedCategoryData[1].Split(new string[]{"|"}, System.StringSplitOptions.None)[0]) - 1;
 		}
 
 		SkippedGameplayType = splittedCategoryData[splittedCategoryData.Length - 1];
@@ -348,6 +346,7 @@ public class SaveLoadHangman : MonoBehaviour {
 		ObscuredPrefs.DeleteKey("vok17Oi");
 		ObscuredPrefs.DeleteKey("zfi9rBS");
 		ObscuredPrefs.DeleteKey("7REBslv");
+		ObscuredPrefs.DeleteKey("GeCaayY");
 
 		for(int i = 0; i < CategoryManager.CategoriesCount; i++)
 		{
@@ -629,7 +628,7 @@ public class SaveLoadHangman : MonoBehaviour {
 
 			if(isSavingSkip)
 			{
-				skippedData += "|" + _savedAlphabetPressed[categoryIndex];
+				skippedData += "|" + gameplayType;
 
 				// The entry is joined only to a queue that already exists. It goes in front, so it
 				// is consumed first.

@@ -130,6 +130,13 @@ namespace Tests
             Assert.Equal(0, SaveLoadHangman.GetSkippedQuestionDataCount(1));
             Assert.False(SaveLoadHangman.IsSkippedQuestionExist(1));
             Assert.Equal(-1, SaveLoadHangman.NextSkippedQuestionIndex);
+
+            // Progress saved on a skipped question goes in front of the queue, ending in its gameplay type.
+            SaveLoadHangman.SaveData(1, 11, new[] { true, false, false }, true);
+            SaveLoadHangman.SaveData(1, 0, "AB", new List<bool> { true, true }, pressed, 0, 0, false, true);
+            SaveLoadHangman.AssignSkippedQuestionData(1);
+            Assert.Equal((0, "hangman", 11), (SaveLoadHangman.SkippedQuestionIndex, SaveLoadHangman.SkippedGameplayType, SaveLoadHangman.NextSkippedQuestionIndex));
+            Assert.Equal(new[] { true, true }, SaveLoadHangman.SkippedQuestionFilledAnswer);
         }
     }
 }

@@ -79,6 +79,12 @@ namespace Tests
             Assert.Equal("120", Text("Canvas/Score/Stars"));
             Assert.Contains("sound:CategoryMenu", Screen("AudioManager/Music"));
             Assert.Empty(Errors());
+
+            // The score is saved as a long and read back whole.
+            Restart();
+            ObscuredPrefs.SetLong("GmoUQSu", 3000000000L);
+            Load("Game");
+            Assert.Equal(3000000000L, (long)GameData.Score);
         }
 
         // G2: a button per category; locks from flags and points, shown by unlockPreviousIndex,
@@ -102,6 +108,12 @@ namespace Tests
             Assert.Null(Find(Content + "Pop Hits/New"));
             Assert.NotNull(Find(Content + "Ballads/New"));
             Assert.Equal(150 * 25.5f, ((RectTransform)content.transform).sizeDelta.y);
+
+            // A refresh redraws three filled stars for status 5, here from the cheat after a finished quiz.
+            Run("click Canvas/Cheat/UnlockAll", "click " + Content + "Warm Up", "wait 1");
+            Keys("LUNAVEX"); Next(); Keys("MIRASOLVEG"); Next(); Keys("ODAFERN"); Next();
+            Run("click Canvas/Quiz/CategoryPerfect/Back", "wait 1");
+            Assert.NotNull(Find(Content + "Pop Hits/Stars/Star3/Fill"));
         }
 
         // G3: enough points unlock (deducted, saved, flag saved, bar animates away); too few: locked sound only.
@@ -271,6 +283,8 @@ namespace Tests
             Assert.Equal(1, ObscuredPrefs.GetInt("JSdXUFF"));
             Assert.Equal(1, ObscuredPrefs.GetInt("lrhxUfS"));
             Assert.True(Logged("ACHIEVEMENT_ID_COMPLETE_1") && Logged("ACHIEVEMENT_ID_PERFECT_1"));
+            Run("pause", "resume"); // G22 rule: a finished quiz is not saved again
+            Assert.False(SaveLoadHangman.IsDataExist(1));
             Run("click Canvas/Quiz/CategoryPerfect/Back", "wait 1");
             Assert.Contains("anim:Shake", Screen(Content + "Pop Hits/Chest"));
         }
