@@ -86,6 +86,7 @@ public class AudioManager : MonoBehaviour {
 	/// </summary>
 	private bool _isQuisPlaying;
 	private bool _isPlayingCelebration;
+	private Coroutine _fadeBGM;
 
 	static public bool IsLoadingAudio = false;
 	private bool _stopLoading;
@@ -118,15 +119,6 @@ public class AudioManager : MonoBehaviour {
 
 		_totalAudioNeedToBeLoaded = 0;
 
-        // These subscriptions are removed in OnDisable, but a re-enable does not add them again,
-        // since Start runs only once.
-        QuizManager.OnQuizStarted += StopBGMPlayer;
-        QuizManager.OnCurtainOpened += StopBGMPlayer;
-        QuizManager.OnBackToCategoryEvent += PlayCategoryMenu;
-        QuizManager.OnNextQuestionEvent += StopSFXPlayer;
-
-		QuizManager.OnQuizStartedWhenAudioLoaded += ForceStopBGMPlayer;
-
 		// This handler is removed only in OnDestroy, so a disabled manager still flags loading to
 		// stop.
 		QuizManager.OnBackToCategoryEvent += StopLoading;
@@ -146,6 +138,17 @@ public class AudioManager : MonoBehaviour {
 		if (instance == this)
 			instance = null;
 		QuizManager.OnBackToCategoryEvent -= StopLoading;
+    }
+
+    // Added on every enable, so a re-enabled manager is driven by the quiz events again.
+    void OnEnable()
+    {
+        QuizManager.OnQuizStarted += StopBGMPlayer;
+        QuizManager.OnCurtainOpened += StopBGMPlayer;
+        QuizManager.OnBackToCategoryEvent += PlayCategoryMenu;
+        QuizManager.OnNextQuestionEvent += StopSFXPlayer;
+
+        QuizManager.OnQuizStartedWhenAudioLoaded += ForceStopBGMPlayer;
     }
 
     void OnDisable()
@@ -262,17 +265,22 @@ public class AudioManager : MonoBehaviour {
 		while(!JSONDecoder.Instance.IsJSONDecoded && !IsAudioFailedToLoad && JSONDecoder.Instance.IsTrackIDExist)
 		{
 			// The loop exits once decoding finishes, the lookup fails, or the track ID is reported
-			// missing. A missing ID before the first pass skips the loop and goes on with whatever
-			// the decoder holds.
+			// missing. The check follows the wait, so a failure or missing ID reported during it is
+			// flagged before the condition ends the loop.
+			yield return null;
 			if(JSONDecoder.Instance.IsJSONFailedToLoad || !JSONDecoder.Instance.IsTrackIDExist)
 			{
 				IsAudioFailedToLoad = true;
 			}
-			yield return null;
 		}
 
+		// The decoder has already raised the failure or the missing ID. OnAudioLoaded still ends
+		// the wait, so a quiz that opens on a missing track passes it over (StartQuizWhenAudioLoaded
+		// checks IsTrackIDExist).
 		if (IsAudioFailedToLoad) 
 		{
+			IsLoadingAudio = false;
+			OnAudioLoaded ();
 			yield break;
 		}
 
@@ -296,6 +304,7 @@ public class AudioManager : MonoBehaviour {
 		// A stop request returns silently. IsLoadingAudio stays true and no callback fires.
 		if(_stopLoading)
 		{
+			www.Dispose ();
 			yield break;
 		}
 
@@ -304,8 +313,10 @@ public class AudioManager : MonoBehaviour {
 		{
 			Debug.Log (name + " written at " + Application.persistentDataPath + "/ successfully");
 			File.WriteAllBytes(Application.persistentDataPath + "/" + name + ".m4a", www.bytes); 
-			OnAudioLoaded ();
+			// Cleared before the event, so a load that a handler starts (the next track's prefetch)
+			// stays flagged.
 			IsLoadingAudio = false;
+			OnAudioLoaded ();
             IsAudioFailedToLoad = false;
 		}
 		else
@@ -314,7 +325,7 @@ public class AudioManager : MonoBehaviour {
 			IsAudioFailedToLoad = true;
 			OnAudioFailedToLoad();
 		}
-
+		www.Dispose ();
 	}
 	#endregion
 
@@ -346,13 +357,19 @@ public class AudioManager : MonoBehaviour {
 	{
 		MenuBGM.clip = audio;
 		MenuBGM.Play ();
-		StartCoroutine (FadeInBGMPlayer ());
+		// Each fade stops the one before it; two fades in opposite ways would undo each other
+		// every frame and never end.
+		if (_fadeBGM != null)
+			StopCoroutine (_fadeBGM);
+		_fadeBGM = StartCoroutine (FadeInBGMPlayer ());
 	}
 
 	//function to stop bgm
 	public void StopBGMPlayer()
 	{
-		StartCoroutine(FadeOutBGMPlayer());
+		if (_fadeBGM != null)
+			StopCoroutine (_fadeBGM);
+		_fadeBGM = StartCoroutine(FadeOutBGMPlayer());
 	}
 	public void ForceStopBGMPlayer() {
 		

@@ -42,6 +42,8 @@ public class ITunesInfoManager : MonoBehaviour {
 		if(instance == this) {
 			instance = null;
 		}
+		QuizManager.OnQuizStarted -= ClearInfo;
+		QuizManager.OnNextQuestionEvent -= NextQuestion;
 	}
 
 	void ClearInfo () {

@@ -137,17 +137,21 @@ namespace Tests
             Assert.True(File.Exists(Path.Combine(DataPath, "01.m4a")));
         }
 
-        // G4: no connection shows the no-internet label; Try Again starts the quiz once the lookup answers.
+        // G4: no connection shows the no-internet label (and stops the category music, here started
+        // while it still fades in); Try Again starts the quiz once the lookup answers.
         [Fact]
         public void G4_NoConnectionThenTryAgain()
         {
-            Open();
+            Load("Game");
+            Run("click Canvas/Title/Curtain", "wait 2.5");
             var port = new Uri(Host.Web.Url).Port;
             Host.Web.Stop();
             try
             {
                 Run("click " + Content + "Warm Up", "wait 1");
                 Assert.NotNull(Find("Canvas/Popups/NoInternet/Panel"));
+                Assert.DoesNotContain("sound:", Screen("AudioManager/Music"));
+                Assert.All(Errors(), e => Assert.StartsWith("[error] Download JSON failed", e));
                 Run("click Canvas/Popups/NoInternet/Panel/TryAgain", "wait 1");
                 Assert.NotNull(Find("Canvas/Popups/NoInternet/Panel"));
                 Assert.Null(Find("Canvas/Quiz"));
@@ -174,6 +178,36 @@ namespace Tests
             Assert.Equal("3/3", Text("Canvas/Quiz/Progress"));
         }
 
+        // G4, G10: a category resumed after a restart on a question whose track is lost passes it over.
+        [Fact]
+        public void ResumedLostTrackIsPassedOver()
+        {
+            ObscuredPrefs.SetString("aEjd091", "001");
+            Start("Ballads");
+            Keys("ROSALINDFY");
+            Run("click Canvas/Quiz/Back", "wait 1");
+            Restart();
+            Start("Ballads");
+            Assert.NotNull(Find("Canvas/Popups/TrackLost/Panel"));
+            Assert.Equal("Name the voice behind this ballad.", Text("Canvas/Quiz/Question"));
+            Assert.Empty(Errors());
+        }
+
+        // G4, G7: Next waits for the track prefetched when the quiz opened.
+        [Fact]
+        public void NextWaitsForTheFirstPrefetch()
+        {
+            ObscuredPrefs.SetString("aEjd091", "01");
+            Open();
+            Run("click " + Content + "Pop Hits");
+            while (Find("Canvas/Quiz") == null) Engine.Step();
+            Choose(true);
+            Next();
+            Assert.Equal("2/3", Text("Canvas/Quiz/Progress"));
+            Assert.False(Logged("cannot open"));
+            Assert.True(Logged("MediaPlayerCtrl: playing 01.m4a"));
+        }
+
         // G4 rule: a lost last track ends the category; nothing is saved, so it starts again at 1/3.
         [Fact]
         public void LostLastTrackEndsTheCategory()
@@ -185,6 +219,7 @@ namespace Tests
             Choose(true);
             Next();
             Run("click Canvas/Popups/TrackLost/Panel/Next", "wait 1");
+            Assert.False(File.Exists(Path.Combine(DataPath, "02.m4a")));
             Assert.NotNull(Find("Canvas/Quiz/CategoryComplete"));
             Assert.Equal(3, SaveLoadHangman.GetCompletedCategoryStatus(3));
             Run("click Canvas/Quiz/Back", "wait 1", "click " + Content + "Rock Anthems", "wait 1");
