@@ -58,6 +58,8 @@ public class AnimationManager : MonoBehaviour
     private bool _isAnimatingCirlces;
     private Coroutine _animateCirclesCoroutine;
     private Coroutine _keyboardDeactive;
+    private Coroutine _outOfLiveParentDeactive;
+    private Coroutine _outOfLiveDeactive;
 
     private float _delayCirclesAnimation;
 
@@ -694,6 +696,11 @@ public class AnimationManager : MonoBehaviour
 
     public void EnterOutOfLiveLabel()
     {
+        if (_outOfLiveDeactive != null)
+        {
+            StopCoroutine(_outOfLiveParentDeactive);
+            StopCoroutine(_outOfLiveDeactive);
+        }
         GetParent(OutOfLivesAnimation.gameObject).SetActive(true);
         OutOfLivesAnimation.gameObject.SetActive(true);
 
@@ -703,8 +710,8 @@ public class AnimationManager : MonoBehaviour
 
     public void ExitOutOfLiveLabel()
     {
-        StartCoroutine(DelayDeactive(GetParent(OutOfLivesAnimation.gameObject), outOfLivesState[2].clip.length));
-        StartCoroutine(DelayDeactive(OutOfLivesAnimation.gameObject, outOfLivesState[2].clip.length));
+        _outOfLiveParentDeactive = StartCoroutine(DelayDeactive(GetParent(OutOfLivesAnimation.gameObject), outOfLivesState[2].clip.length));
+        _outOfLiveDeactive = StartCoroutine(DelayDeactive(OutOfLivesAnimation.gameObject, outOfLivesState[2].clip.length));
 
         OutOfLivesAnimation.clip = outOfLivesState[2].clip;
         OutOfLivesAnimation.Play();

@@ -30,7 +30,11 @@ namespace Tests
             Assert.Equal("LOVE KAMU MASIH PENUH", Text(Shop + "Message"));
             Assert.Equal((false, false), (On(Shop + "Refill"), On(Shop + "WatchAd")));
 
+            // Reopened while it closes, the shop stays open and its Back turns the heart button on again.
+            Run("click " + Shop + "Back", Heart, "wait 1");
+            Assert.NotNull(Find(Shop + "Back"));
             Run("click " + Shop + "Back", "wait 1");
+            Assert.True(On("Canvas/LiveBar/HeartButton"));
             Keys("ZQ");
             Run(Heart, "wait 1", "click " + Shop + "Refill", "wait 1");
             Assert.Equal(new[] { "consumable_0" }, BillingStore.Requests);
