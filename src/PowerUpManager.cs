@@ -134,8 +134,8 @@ public class PowerUpManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unsubscribes the question, quiz-start and curtain handlers added in Start, so the static events do
-    /// not call into a destroyed object.
+    /// Unsubscribes the question, quiz-start and curtain handlers added in Start, so the static
+    /// events do not call into a destroyed object.
     /// </summary>
     private void OnDestroy () 
     {
