@@ -45,7 +45,7 @@ public class AdsManager :  MonoBehaviour
 	void Start () 
 	{
 		instance = this;
-		_intersCounter = ObscuredPrefs.GetInt("wxbE6qY", 0);
+		_intersCounter = ObscuredPrefs.GetInt(PlayerData.INTERS_COUNTER, 0);
 		
 		if (!_rewardBasedEventHandlerSet)
 		{
@@ -166,7 +166,7 @@ public class AdsManager :  MonoBehaviour
 		{
 			_intersCounter++;
 		}
-		ObscuredPrefs.SetInt("wxbE6qY", _intersCounter);
+		ObscuredPrefs.SetInt(PlayerData.INTERS_COUNTER, _intersCounter);
 	}
 
     public void ShowRewardedVideo()
@@ -235,7 +235,7 @@ public class AdsManager :  MonoBehaviour
     public void HandleInterstitialClosed(object sender, EventArgs args)
     {
 		_intersCounter = 0;
-		ObscuredPrefs.SetInt("wxbE6qY", _intersCounter);
+		ObscuredPrefs.SetInt(PlayerData.INTERS_COUNTER, _intersCounter);
 		
 		Debug.Log("HandleInterstitialClosed event received");
 		RequestInterstitial();

@@ -101,13 +101,13 @@ public class AnalyticsSender : MonoBehaviour {
 		// do not advance the order.
 		if(SaveLoadHangman.GetCompletedCategoryStatus(categoryIndex) < 1)
 		{
-			// This key equals PlayerData.PLAYED_CATEGORY; it holds how many categories have been
-			// started, so the first new category gets order 1, the next 2.
-			int saveIndex = ObscuredPrefs.GetInt ("3zEJEIM", 0);
+			// PLAYED_CATEGORY holds how many categories have been started, so the first new
+			// category gets order 1, the next 2.
+			int saveIndex = ObscuredPrefs.GetInt (PlayerData.PLAYED_CATEGORY, 0);
 			saveIndex ++;
 			Debug.Log("Index: " + saveIndex + " Category: " +  categoryName);
 
-			ObscuredPrefs.SetInt ("3zEJEIM", saveIndex);
+			ObscuredPrefs.SetInt (PlayerData.PLAYED_CATEGORY, saveIndex);
 
 			string eventName = "PlayOrder";
 			Dictionary<string, object> eventData = new Dictionary<string, object>();

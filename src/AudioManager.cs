@@ -413,7 +413,7 @@ public class AudioManager : MonoBehaviour {
 	{
 		// The category music is played only while this stored value is below 3. A missing value
 		// counts as 0.
-		if (ObscuredPrefs.GetInt ("wxbE6qY", 0) < 3)
+		if (ObscuredPrefs.GetInt (PlayerData.INTERS_COUNTER, 0) < 3)
 			PlayBGMPlayer (CategoryMenu);
 	}
 	

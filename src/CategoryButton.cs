@@ -287,7 +287,7 @@ public class CategoryButton : MonoBehaviour {
           QuizManager.Instance.RefreshScoreText(GameData.Score + PointUnlockCount);
           CategoryManager.UnlockedCategory[CategoryIndex] = true;
 
-          ObscuredPrefs.SetLong("GmoUQSu", GameData.Score);
+          ObscuredPrefs.SetLong(PlayerData.POINT_COUNT_KEY, GameData.Score);
           CategoryManager.Instance.SaveUnlockedCategory();
         }
         else {

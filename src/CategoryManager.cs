@@ -98,8 +98,8 @@ public class CategoryManager : MonoBehaviour {
     XmlNodeList categoriesList = xmlDoc.SelectNodes("QuestionDB/Categories");
 
     string unlockedCategoryTemp = string.Empty;
-    if (ObscuredPrefs.HasKey("aEjd091")) {
-      unlockedCategoryTemp = ObscuredPrefs.GetString("aEjd091");
+    if (ObscuredPrefs.HasKey(PlayerData.UNLOCKED_CATEGORY)) {
+      unlockedCategoryTemp = ObscuredPrefs.GetString(PlayerData.UNLOCKED_CATEGORY);
     }
 
     UnlockedCategory.Clear();
@@ -155,7 +155,7 @@ public class CategoryManager : MonoBehaviour {
         tempString += "0";
       }
     }
-    ObscuredPrefs.SetString("aEjd091", tempString);
+    ObscuredPrefs.SetString(PlayerData.UNLOCKED_CATEGORY, tempString);
   }
 
   public void ResetTotalShown() {

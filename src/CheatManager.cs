@@ -32,7 +32,7 @@ public class CheatManager : MonoBehaviour {
 
     public void unlockCategory()
     {
-        ObscuredPrefs.SetString("aEjd091", "111111111111111111111111111");
+        ObscuredPrefs.SetString(PlayerData.UNLOCKED_CATEGORY, "111111111111111111111111111");
         // Covers indices 0 through 26, saving 5 for each.
         for(int i = 0; i < 27; i++)
             SaveLoadHangman.SaveCompletedCategory(i, 5);

@@ -89,13 +89,13 @@ public class LiveManager : MonoBehaviour
     /// </summary>
     public void CheckTimeDifference()
     {
-        CurrentLive = ObscuredPrefs.GetInt("rB3Mmwm", MaxLive);
-        CurrentRecoveryCounter = ObscuredPrefs.GetInt("Xo1Rnej", MinutePerLive * 60);
-        if (ObscuredPrefs.HasKey("djCNO0H"))
+        CurrentLive = ObscuredPrefs.GetInt(PlayerData.LIVE_COUNT_KEY, MaxLive);
+        CurrentRecoveryCounter = ObscuredPrefs.GetInt(PlayerData.RECOVERY_COUNT_KEY, MinutePerLive * 60);
+        if (ObscuredPrefs.HasKey(PlayerData.DATE_TIME_KEY))
         {
             // The stored string is DateTime.ToBinary output. If the key holds something that is
             // not an integer, Convert.ToInt64 throws.
-            long temp = Convert.ToInt64(ObscuredPrefs.GetString("djCNO0H", "0"));
+            long temp = Convert.ToInt64(ObscuredPrefs.GetString(PlayerData.DATE_TIME_KEY, "0"));
             OldTime = DateTime.FromBinary(temp);
         }
         else
@@ -116,7 +116,7 @@ public class LiveManager : MonoBehaviour
                 if (Mathf.Round((float)subtractedTime.TotalMinutes) > (MinutePerLive * MaxLive))
                 {
                     CurrentLive = MaxLive;
-                    ObscuredPrefs.SetInt("rB3Mmwm", CurrentLive);
+                    ObscuredPrefs.SetInt(PlayerData.LIVE_COUNT_KEY, CurrentLive);
                     CurrentRecoveryCounter = (MinutePerLive * 60);
                     Debug.LogWarning("Life and Recovery maxed");
                 }
@@ -173,14 +173,14 @@ public class LiveManager : MonoBehaviour
         if ((OldTime.Date != DateTime.UtcNow.Date) && (DateTime.UtcNow.Date >= OldTime.Date))
         {
             LiveShopManager.Instance.ChangeWatchAdsLimit(LiveShopManager.Instance.WatchAdsLimit);
-            ObscuredPrefs.SetInt("xqkwIne", LiveShopManager.Instance.WatchAdsLimit);
+            ObscuredPrefs.SetInt(PlayerData.WATCH_ADS_KEY, LiveShopManager.Instance.WatchAdsLimit);
             PowerUpManager.Instance.IsGetDailyReward = true;
             Debug.LogWarning("Change Day");
         }
         else
         {
             PowerUpManager.Instance.IsGetDailyReward = false;
-            LiveShopManager.Instance.ChangeWatchAdsLimit(ObscuredPrefs.GetInt("xqkwIne", LiveShopManager.Instance.WatchAdsLimit));
+            LiveShopManager.Instance.ChangeWatchAdsLimit(ObscuredPrefs.GetInt(PlayerData.WATCH_ADS_KEY, LiveShopManager.Instance.WatchAdsLimit));
         }
     }
 
@@ -197,9 +197,9 @@ public class LiveManager : MonoBehaviour
         Debug.LogWarning("Rec Counter: " + CurrentRecoveryCounter);
         PowerUpManager.Instance.IsResetAllPowerUp = true;
         PowerUpManager.Instance.ResetAllPowerUp();
-        ObscuredPrefs.SetInt("rB3Mmwm", CurrentLive);
-        ObscuredPrefs.SetInt("Xo1Rnej", CurrentRecoveryCounter);
-        ObscuredPrefs.SetString("djCNO0H", OldTime.ToBinary().ToString());
+        ObscuredPrefs.SetInt(PlayerData.LIVE_COUNT_KEY, CurrentLive);
+        ObscuredPrefs.SetInt(PlayerData.RECOVERY_COUNT_KEY, CurrentRecoveryCounter);
+        ObscuredPrefs.SetString(PlayerData.DATE_TIME_KEY, OldTime.ToBinary().ToString());
     }
 
     private void CheckAudioForCurrentLive()
@@ -476,8 +476,8 @@ public class LiveManager : MonoBehaviour
             }
 
             // Both values are saved on every change so that a restart resumes from here.
-            ObscuredPrefs.SetInt("rB3Mmwm", Instance.CurrentLive);
-            ObscuredPrefs.SetInt("Xo1Rnej", Instance.CurrentRecoveryCounter);
+            ObscuredPrefs.SetInt(PlayerData.LIVE_COUNT_KEY, Instance.CurrentLive);
+            ObscuredPrefs.SetInt(PlayerData.RECOVERY_COUNT_KEY, Instance.CurrentRecoveryCounter);
             OnLiveChange();
         }
     }
@@ -506,8 +506,8 @@ public class LiveManager : MonoBehaviour
 
                 OnLiveChange();
 
-                ObscuredPrefs.SetInt("rB3Mmwm", Instance.CurrentLive);
-                ObscuredPrefs.SetInt("Xo1Rnej", Instance.CurrentRecoveryCounter);
+                ObscuredPrefs.SetInt(PlayerData.LIVE_COUNT_KEY, Instance.CurrentLive);
+                ObscuredPrefs.SetInt(PlayerData.RECOVERY_COUNT_KEY, Instance.CurrentRecoveryCounter);
             }
         }
     }

@@ -92,7 +92,7 @@ public class LiveShopManager : MonoBehaviour
 	public void DecraseWatchAdsLimit()
 	{
 		_watchAdsLimit--;
-		ObscuredPrefs.SetInt("xqkwIne", _watchAdsLimit);
+		ObscuredPrefs.SetInt(PlayerData.WATCH_ADS_KEY, _watchAdsLimit);
 	}
 	
 	void OnDestroy ()
@@ -248,7 +248,7 @@ public class LiveShopManager : MonoBehaviour
 		if (LiveManager.Instance.CheckDayDifference())
 		{
 			ChangeWatchAdsLimit(WatchAdsLimit);
-			ObscuredPrefs.SetInt("xqkwIne", WatchAdsLimit);
+			ObscuredPrefs.SetInt(PlayerData.WATCH_ADS_KEY, WatchAdsLimit);
 			LiveManager.Instance.OldTime = System.DateTime.UtcNow;
 			WatchAdsCover.SetActive(false);
 			WatchAdsButton.interactable = true;

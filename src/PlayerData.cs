@@ -15,10 +15,6 @@ public class PlayerData : MonoBehaviour
 	public const string DATE_TIME_KEY = "djCNO0H";
 	public const string UNLOCKED_CATEGORY = "aEjd091";
 	public const string COMPLETED_CATEGORY = "j8uKmAE";
-	/// <summary>
-	/// AnalyticsSender reads and writes the play-order counter through this same string directly,
-	/// so both must stay equal.
-	/// </summary>
 	public const string PLAYED_CATEGORY = "3zEJEIM";
 	public const string INTERS_COUNTER = "wxbE6qY";
 	public const string WATCH_ADS_KEY = "xqkwIne";

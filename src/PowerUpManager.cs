@@ -270,9 +270,9 @@ public class PowerUpManager : MonoBehaviour
         } 
         else 
         {
-            _deleteKeyUseCount                                  = ObscuredPrefs.GetInt("jIncIXy", DefaultUseCount);
-            _askAudienceUseCount                                = ObscuredPrefs.GetInt("ZnXaGDl", DefaultUseCount);
-            _getAllAnswerUseCount                               = ObscuredPrefs.GetInt("1wgdIdq", DefaultUseCount);
+            _deleteKeyUseCount                                  = ObscuredPrefs.GetInt(PlayerData.DELETE_KEY_KEY, DefaultUseCount);
+            _askAudienceUseCount                                = ObscuredPrefs.GetInt(PlayerData.ASK_AUDIENCE_KEY, DefaultUseCount);
+            _getAllAnswerUseCount                               = ObscuredPrefs.GetInt(PlayerData.GET_ALL_ANSWER_KEY, DefaultUseCount);
         }
 
         if (NotificationLabel != null)
@@ -377,17 +377,17 @@ public class PowerUpManager : MonoBehaviour
             if(getRandomPowerUp < 45)
             {
                 _deleteKeyUseCount++;
-                ObscuredPrefs.SetInt("jIncIXy", _deleteKeyUseCount);
+                ObscuredPrefs.SetInt(PlayerData.DELETE_KEY_KEY, _deleteKeyUseCount);
             }
             else if(getRandomPowerUp < 90)
             {
                 _askAudienceUseCount++;
-                ObscuredPrefs.SetInt("ZnXaGDl", _askAudienceUseCount);
+                ObscuredPrefs.SetInt(PlayerData.ASK_AUDIENCE_KEY, _askAudienceUseCount);
             }
             else
             {
                 _getAllAnswerUseCount++;
-                ObscuredPrefs.SetInt("1wgdIdq", _getAllAnswerUseCount);
+                ObscuredPrefs.SetInt(PlayerData.GET_ALL_ANSWER_KEY, _getAllAnswerUseCount);
             }
 
             // The notification waits 2 s. The badges refresh only after it shows, so the new count
@@ -429,9 +429,9 @@ public class PowerUpManager : MonoBehaviour
         _askAudienceUseCount                                    = 0;
         _getAllAnswerUseCount                                   = 0;
 
-        ObscuredPrefs.SetInt("jIncIXy", _deleteKeyUseCount);
-        ObscuredPrefs.SetInt("ZnXaGDl", _askAudienceUseCount);
-        ObscuredPrefs.SetInt("1wgdIdq", _getAllAnswerUseCount);
+        ObscuredPrefs.SetInt(PlayerData.DELETE_KEY_KEY, _deleteKeyUseCount);
+        ObscuredPrefs.SetInt(PlayerData.ASK_AUDIENCE_KEY, _askAudienceUseCount);
+        ObscuredPrefs.SetInt(PlayerData.GET_ALL_ANSWER_KEY, _getAllAnswerUseCount);
 
     }
 
@@ -543,7 +543,7 @@ public class PowerUpManager : MonoBehaviour
         if(index == 0)
         {
             _deleteKeyUseCount                  -= 1;
-            ObscuredPrefs.SetInt("jIncIXy", _deleteKeyUseCount);
+            ObscuredPrefs.SetInt(PlayerData.DELETE_KEY_KEY, _deleteKeyUseCount);
             RefreshUseCountText();
             AnalyticsSender.SendPowerUpData(index, QuizManager.Instance.GetCurentCategory(), QuizManager.Instance.GetQuestionIndex());
 
@@ -554,7 +554,7 @@ public class PowerUpManager : MonoBehaviour
             AnalyticsSender.SendPowerUpData(index, QuizManager.Instance.GetCurentCategory(), QuizManager.Instance.GetQuestionIndex());
 
             _askAudienceUseCount                -= 1;
-            ObscuredPrefs.SetInt("ZnXaGDl", _askAudienceUseCount);
+            ObscuredPrefs.SetInt(PlayerData.ASK_AUDIENCE_KEY, _askAudienceUseCount);
             RefreshUseCountText();
 
             OnAskAudienceUsed.Invoke();
@@ -564,7 +564,7 @@ public class PowerUpManager : MonoBehaviour
             _getAllAnswerUseCount               -= 1;
             AnalyticsSender.SendPowerUpData(index, QuizManager.Instance.GetCurentCategory(), QuizManager.Instance.GetQuestionIndex());
 
-            ObscuredPrefs.SetInt("1wgdIdq", _getAllAnswerUseCount);
+            ObscuredPrefs.SetInt(PlayerData.GET_ALL_ANSWER_KEY, _getAllAnswerUseCount);
             RefreshUseCountText();
 
             OnGetAllAnswerUsed.Invoke();
@@ -703,17 +703,17 @@ public class PowerUpManager : MonoBehaviour
         if(_powerUpType == 0)
         {
             _deleteKeyUseCount  += BuyCount[buyIndex];
-            ObscuredPrefs.SetInt("jIncIXy", _deleteKeyUseCount);
+            ObscuredPrefs.SetInt(PlayerData.DELETE_KEY_KEY, _deleteKeyUseCount);
         }
         else if(_powerUpType == 1)
         {
             _askAudienceUseCount  += BuyCount[buyIndex];
-            ObscuredPrefs.SetInt("ZnXaGDl", _askAudienceUseCount);
+            ObscuredPrefs.SetInt(PlayerData.ASK_AUDIENCE_KEY, _askAudienceUseCount);
         }
         else
         {
             _getAllAnswerUseCount  += BuyCount[buyIndex];
-            ObscuredPrefs.SetInt("1wgdIdq", _getAllAnswerUseCount);
+            ObscuredPrefs.SetInt(PlayerData.GET_ALL_ANSWER_KEY, _getAllAnswerUseCount);
         }
         RefreshUseCountText();
         // Re-evaluates the tiers against the new stock so tiers that would now exceed MaxUseCount
@@ -1439,9 +1439,9 @@ public class PowerUpManager : MonoBehaviour
         _askAudienceUseCount                       += value;
         _getAllAnswerUseCount                      += value;
 
-        ObscuredPrefs.SetInt("jIncIXy", _deleteKeyUseCount);
-        ObscuredPrefs.SetInt("ZnXaGDl", _askAudienceUseCount);
-        ObscuredPrefs.SetInt("1wgdIdq", _getAllAnswerUseCount);
+        ObscuredPrefs.SetInt(PlayerData.DELETE_KEY_KEY, _deleteKeyUseCount);
+        ObscuredPrefs.SetInt(PlayerData.ASK_AUDIENCE_KEY, _askAudienceUseCount);
+        ObscuredPrefs.SetInt(PlayerData.GET_ALL_ANSWER_KEY, _getAllAnswerUseCount);
 
         RefreshUseCountText();
     }

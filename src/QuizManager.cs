@@ -250,7 +250,7 @@ public class QuizManager : MonoBehaviour
 
         if (ScoreText != null)
         {
-            GameData.Score = (ObscuredLong)ObscuredPrefs.GetLong("GmoUQSu", 0);
+            GameData.Score = (ObscuredLong)ObscuredPrefs.GetLong(PlayerData.POINT_COUNT_KEY, 0);
             ScoreText.text = string.Empty + GameData.Score;
         }
 
@@ -621,19 +621,19 @@ public class QuizManager : MonoBehaviour
 
     public void SaveLiveAndTime()
     {
-        ObscuredPrefs.SetLong("GmoUQSu", (long)GameData.Score);
-        ObscuredPrefs.SetLong("J0kC0rz", (long)GameData.TotalScore);
-        ObscuredPrefs.SetInt("rB3Mmwm", LiveManager.Instance.CurrentLive);
-        ObscuredPrefs.SetInt("Xo1Rnej", LiveManager.Instance.CurrentRecoveryCounter);
+        ObscuredPrefs.SetLong(PlayerData.POINT_COUNT_KEY, (long)GameData.Score);
+        ObscuredPrefs.SetLong(PlayerData.TOTAL_SCORE_KEY, (long)GameData.TotalScore);
+        ObscuredPrefs.SetInt(PlayerData.LIVE_COUNT_KEY, LiveManager.Instance.CurrentLive);
+        ObscuredPrefs.SetInt(PlayerData.RECOVERY_COUNT_KEY, LiveManager.Instance.CurrentRecoveryCounter);
 
         // The stored time only moves forward; a stored time later than now is kept. A missing
         // value reads as "0", which is the earliest DateTime, so the first save always writes.
         long temp;
-        temp = Convert.ToInt64(ObscuredPrefs.GetString("djCNO0H", "0"));
+        temp = Convert.ToInt64(ObscuredPrefs.GetString(PlayerData.DATE_TIME_KEY, "0"));
         DateTime lastSaved = DateTime.FromBinary(temp);
         if (lastSaved <= DateTime.UtcNow)
         {
-            ObscuredPrefs.SetString("djCNO0H", DateTime.UtcNow.ToBinary().ToString());
+            ObscuredPrefs.SetString(PlayerData.DATE_TIME_KEY, DateTime.UtcNow.ToBinary().ToString());
         }
 
         // Every save also submits the total score.
@@ -645,7 +645,7 @@ public class QuizManager : MonoBehaviour
     /// </summary>
     public void ForceSaveTime()
     {
-        ObscuredPrefs.SetString("djCNO0H", DateTime.UtcNow.ToBinary().ToString());
+        ObscuredPrefs.SetString(PlayerData.DATE_TIME_KEY, DateTime.UtcNow.ToBinary().ToString());
     }
 
     private void LoadData()
@@ -1741,8 +1741,8 @@ public class QuizManager : MonoBehaviour
         if (!isFromNextQuestion)
         {
             StartCoroutine(AnimateRefreshScore(initial));
-            ObscuredPrefs.SetLong("GmoUQSu", (long)GameData.Score);
-            ObscuredPrefs.SetLong("J0kC0rz", (long)GameData.TotalScore);
+            ObscuredPrefs.SetLong(PlayerData.POINT_COUNT_KEY, (long)GameData.Score);
+            ObscuredPrefs.SetLong(PlayerData.TOTAL_SCORE_KEY, (long)GameData.TotalScore);
         }
         else
         {
@@ -1868,7 +1868,7 @@ public class QuizManager : MonoBehaviour
         if (isCategoryPerfect)
         {
             GameData.TotalPerfect++;
-            ObscuredPrefs.SetInt("lrhxUfS", (int)GameData.TotalPerfect);
+            ObscuredPrefs.SetInt(PlayerData.ACHIEVEMENT_PERFECT, (int)GameData.TotalPerfect);
             if ((int)GameData.TotalPerfect == 1)
             {
                 Social.ReportProgress("ACHIEVEMENT_ID_PERFECT_1", 100.0f, AchievementReport);
@@ -1889,7 +1889,7 @@ public class QuizManager : MonoBehaviour
         else
         {
             GameData.TotalComplete++;
-            ObscuredPrefs.SetInt("JSdXUFF", (int)GameData.TotalComplete);
+            ObscuredPrefs.SetInt(PlayerData.ACHIEVEMENT_COMPLETE, (int)GameData.TotalComplete);
             if ((int)GameData.TotalComplete == 1)
             {
                 Social.ReportProgress("ACHIEVEMENT_ID_COMPLETE_1", 100.0f, AchievementReport);

@@ -136,7 +136,7 @@ public class SaveLoadHangman : MonoBehaviour {
 	/// </summary>
 	public static int GetQuestionIndex(int categoryIndex)
 	{
-		string[] questionsIndex = ObscuredPrefs.GetString("ktLGHJs").Split(new string[]{","}, System.StringSplitOptions.None);
+		string[] questionsIndex = ObscuredPrefs.GetString(PlayerData.SAVED_QUESTION_INDEX).Split(new string[]{","}, System.StringSplitOptions.None);
 
 		if(questionsIndex.Length > categoryIndex)
 			return int.Parse(questionsIndex[categoryIndex]) - 1;
@@ -146,7 +146,7 @@ public class SaveLoadHangman : MonoBehaviour {
 
 	public static int GetWrongCount(int categoryIndex)
 	{
-		string[] wrongCount = ObscuredPrefs.GetString("zfi9rBS").Split(new string[]{","}, System.StringSplitOptions.None);
+		string[] wrongCount = ObscuredPrefs.GetString(PlayerData.SAVED_WRONG_COUNT).Split(new string[]{","}, System.StringSplitOptions.None);
 
 		if(wrongCount.Length > categoryIndex)
 			return int.Parse(wrongCount[categoryIndex]);
@@ -156,7 +156,7 @@ public class SaveLoadHangman : MonoBehaviour {
 
 	public static int GetPerfectCount(int categoryIndex)
 	{
-		string[] perfectCount = ObscuredPrefs.GetString("7REBslv").Split(new string[]{","}, System.StringSplitOptions.None);
+		string[] perfectCount = ObscuredPrefs.GetString(PlayerData.SAVED_PERFECT_COUNT).Split(new string[]{","}, System.StringSplitOptions.None);
 
 		if(perfectCount.Length > categoryIndex)
 			return int.Parse(perfectCount[categoryIndex]);
@@ -172,7 +172,7 @@ public class SaveLoadHangman : MonoBehaviour {
 	{
 		bool[] _pressedButton = new bool[3];
 
-		string[] pressedAnswer = ObscuredPrefs.GetString("efb351d").Split(new string[]{","}, System.StringSplitOptions.None);
+		string[] pressedAnswer = ObscuredPrefs.GetString(PlayerData.SAVED_ANSWER_PRESSED).Split(new string[]{","}, System.StringSplitOptions.None);
 
 		char[] charAnswer = pressedAnswer[categoryIndex].ToCharArray();
 
@@ -195,7 +195,7 @@ public class SaveLoadHangman : MonoBehaviour {
 	{
 		List<char> answerChar = new List<char>();
 
-		string[] _savedAnswer = ObscuredPrefs.GetString("9a3erYo").Split(new string[]{","}, System.StringSplitOptions.None);
+		string[] _savedAnswer = ObscuredPrefs.GetString(PlayerData.SAVED_ANSWER).Split(new string[]{","}, System.StringSplitOptions.None);
 
 		char[] _answerChar = _savedAnswer[categoryIndex].ToCharArray(0, _savedAnswer[categoryIndex].Length);
 		
@@ -213,7 +213,7 @@ public class SaveLoadHangman : MonoBehaviour {
 	{
 		List<bool> savedFilledAnswer = new List<bool>();
 
-		string[] _savedAnswer = ObscuredPrefs.GetString("GIgzTiL").Split(new string[]{","}, System.StringSplitOptions.None);
+		string[] _savedAnswer = ObscuredPrefs.GetString(PlayerData.SAVED_FILLED_ANSWER).Split(new string[]{","}, System.StringSplitOptions.None);
 
 		string str = _savedAnswer[categoryIndex];
 
@@ -240,7 +240,7 @@ public class SaveLoadHangman : MonoBehaviour {
 	{
 		bool[] _pressedButton = new bool[26];
 
-		string[] _pressedAlphabet = ObscuredPrefs.GetString("vok17Oi").Split(new string[]{","}, System.StringSplitOptions.None);
+		string[] _pressedAlphabet = ObscuredPrefs.GetString(PlayerData.SAVED_ALPHABET_PRESSED).Split(new string[]{","}, System.StringSplitOptions.None);
 
 		string string_pressedAlphabet = _pressedAlphabet[categoryIndex];
 
@@ -263,7 +263,7 @@ public class SaveLoadHangman : MonoBehaviour {
 
 	public static bool GetSavedSkipStatus(int categoryIndex)
 	{
-		string[] _isSavedSkip = ObscuredPrefs.GetString("GeCaayY").Split(new string[]{","}, System.StringSplitOptions.None);
+		string[] _isSavedSkip = ObscuredPrefs.GetString(PlayerData.SAVED_SKIP_STATUS).Split(new string[]{","}, System.StringSplitOptions.None);
 
 		// Only the exact string "true" counts; padded "0" entries read as false.
 		bool isSavedSkip = (_isSavedSkip[categoryIndex] == "true"? true : false);
@@ -278,20 +278,20 @@ public class SaveLoadHangman : MonoBehaviour {
 	/// </summary>
 	public static void ResetDataOnIndex(int categoryIndex)
 	{
-		string[] _dataArray = ObscuredPrefs.GetString("ktLGHJs").Split(new string[]{","}, System.StringSplitOptions.None);
+		string[] _dataArray = ObscuredPrefs.GetString(PlayerData.SAVED_QUESTION_INDEX).Split(new string[]{","}, System.StringSplitOptions.None);
 		
 		_dataArray[categoryIndex] = "0";
 		
-		ObscuredPrefs.SetString("ktLGHJs", string.Join(",", _dataArray));
+		ObscuredPrefs.SetString(PlayerData.SAVED_QUESTION_INDEX, string.Join(",", _dataArray));
 
 		Debug.Log("Category index: " + categoryIndex + " data is deleted");
 	}
 
 	public static bool IsDataExist(int categoryIndex)
 	{
-		if(ObscuredPrefs.HasKey("ktLGHJs"))
+		if(ObscuredPrefs.HasKey(PlayerData.SAVED_QUESTION_INDEX))
 		{
-			string[] _dataArray = ObscuredPrefs.GetString("ktLGHJs").Split(new string[]{","}, System.StringSplitOptions.None);
+			string[] _dataArray = ObscuredPrefs.GetString(PlayerData.SAVED_QUESTION_INDEX).Split(new string[]{","}, System.StringSplitOptions.None);
 
 
 			if(categoryIndex < _dataArray.Length)
@@ -330,23 +330,23 @@ public class SaveLoadHangman : MonoBehaviour {
 	/// </summary>
 	public static void ClearData()
 	{
-		ObscuredPrefs.DeleteKey("GmoUQSu");
-		ObscuredPrefs.DeleteKey("J0kC0rz");
-		ObscuredPrefs.DeleteKey("j8uKmAE");
-		ObscuredPrefs.DeleteKey("aEjd091");
-		ObscuredPrefs.DeleteKey("3zEJEIM");
-		ObscuredPrefs.DeleteKey("djCNO0H");
-		ObscuredPrefs.DeleteKey("xqkwIne");
-		ObscuredPrefs.DeleteKey("Xo1Rnej");
-		ObscuredPrefs.DeleteKey("n27mYDd");
-		ObscuredPrefs.DeleteKey("ktLGHJs");
-		ObscuredPrefs.DeleteKey("9a3erYo");
-		ObscuredPrefs.DeleteKey("efb351d");
-		ObscuredPrefs.DeleteKey("GIgzTiL");
-		ObscuredPrefs.DeleteKey("vok17Oi");
-		ObscuredPrefs.DeleteKey("zfi9rBS");
-		ObscuredPrefs.DeleteKey("7REBslv");
-		ObscuredPrefs.DeleteKey("GeCaayY");
+		ObscuredPrefs.DeleteKey(PlayerData.POINT_COUNT_KEY);
+		ObscuredPrefs.DeleteKey(PlayerData.TOTAL_SCORE_KEY);
+		ObscuredPrefs.DeleteKey(PlayerData.COMPLETED_CATEGORY);
+		ObscuredPrefs.DeleteKey(PlayerData.UNLOCKED_CATEGORY);
+		ObscuredPrefs.DeleteKey(PlayerData.PLAYED_CATEGORY);
+		ObscuredPrefs.DeleteKey(PlayerData.DATE_TIME_KEY);
+		ObscuredPrefs.DeleteKey(PlayerData.WATCH_ADS_KEY);
+		ObscuredPrefs.DeleteKey(PlayerData.RECOVERY_COUNT_KEY);
+		ObscuredPrefs.DeleteKey(PlayerData.SAVED_CATEGORY_COUNT);
+		ObscuredPrefs.DeleteKey(PlayerData.SAVED_QUESTION_INDEX);
+		ObscuredPrefs.DeleteKey(PlayerData.SAVED_ANSWER);
+		ObscuredPrefs.DeleteKey(PlayerData.SAVED_ANSWER_PRESSED);
+		ObscuredPrefs.DeleteKey(PlayerData.SAVED_FILLED_ANSWER);
+		ObscuredPrefs.DeleteKey(PlayerData.SAVED_ALPHABET_PRESSED);
+		ObscuredPrefs.DeleteKey(PlayerData.SAVED_WRONG_COUNT);
+		ObscuredPrefs.DeleteKey(PlayerData.SAVED_PERFECT_COUNT);
+		ObscuredPrefs.DeleteKey(PlayerData.SAVED_SKIP_STATUS);
 
 		for(int i = 0; i < CategoryManager.CategoriesCount; i++)
 		{
@@ -405,7 +405,7 @@ public class SaveLoadHangman : MonoBehaviour {
 		}
 
 		//Question Index
-		SetPlaceHolder("ktLGHJs");
+		SetPlaceHolder(PlayerData.SAVED_QUESTION_INDEX);
 
 		string[] questionIndexArray = placeHolder.Split(new string[]{","}, System.StringSplitOptions.None);
 		
@@ -418,7 +418,7 @@ public class SaveLoadHangman : MonoBehaviour {
 			
 			Debug.Log ("Saved Question Index: " + placeHolder);
 			
-			ObscuredPrefs.SetString("ktLGHJs", placeHolder);
+			ObscuredPrefs.SetString(PlayerData.SAVED_QUESTION_INDEX, placeHolder);
 
 			if(isSavingSkip)
 			{
@@ -432,7 +432,7 @@ public class SaveLoadHangman : MonoBehaviour {
 		}
 
 		//WrongCount
-		SetPlaceHolder("zfi9rBS");
+		SetPlaceHolder(PlayerData.SAVED_WRONG_COUNT);
 
 		string[] _wrongCount = placeHolder.Split(new string[]{","}, System.StringSplitOptions.None);
 		
@@ -444,11 +444,11 @@ public class SaveLoadHangman : MonoBehaviour {
 			
 			Debug.Log ("Saved Wrong Count: " + placeHolder);
 			
-			ObscuredPrefs.SetString("zfi9rBS", placeHolder);
+			ObscuredPrefs.SetString(PlayerData.SAVED_WRONG_COUNT, placeHolder);
 		}
 
 		//PerfectCount
-		SetPlaceHolder("7REBslv");
+		SetPlaceHolder(PlayerData.SAVED_PERFECT_COUNT);
 
 		string[] _perfectCount = placeHolder.Split(new string[]{","}, System.StringSplitOptions.None);
 		
@@ -460,10 +460,10 @@ public class SaveLoadHangman : MonoBehaviour {
 			
 			Debug.Log ("Saved Perfect Count: " + placeHolder);
 			
-			ObscuredPrefs.SetString("7REBslv", placeHolder);
+			ObscuredPrefs.SetString(PlayerData.SAVED_PERFECT_COUNT, placeHolder);
 		}
 
-		SetPlaceHolder("efb351d");
+		SetPlaceHolder(PlayerData.SAVED_ANSWER_PRESSED);
 
 		string[] _pressedAnswer = placeHolder.Split(new string[]{","}, System.StringSplitOptions.None);
 
@@ -491,7 +491,7 @@ public class SaveLoadHangman : MonoBehaviour {
 				
 				Debug.Log ("Saved Answer Pressed: " + placeHolder);
 				
-				ObscuredPrefs.SetString("efb351d", placeHolder);				
+				ObscuredPrefs.SetString(PlayerData.SAVED_ANSWER_PRESSED, placeHolder);				
 			
 				if(isSavingSkip)
 				{
@@ -504,7 +504,7 @@ public class SaveLoadHangman : MonoBehaviour {
 			}
 		}
 
-		SetPlaceHolder("9a3erYo");
+		SetPlaceHolder(PlayerData.SAVED_ANSWER);
 
 		string[] _userAnswer = placeHolder.Split(new string[]{","}, System.StringSplitOptions.None);
 
@@ -519,7 +519,7 @@ public class SaveLoadHangman : MonoBehaviour {
 				
 				Debug.Log ("Saved Answer: " + placeHolder);
 				
-				ObscuredPrefs.SetString("9a3erYo", placeHolder);
+				ObscuredPrefs.SetString(PlayerData.SAVED_ANSWER, placeHolder);
 	
 				if(isSavingSkip)
 				{
@@ -532,7 +532,7 @@ public class SaveLoadHangman : MonoBehaviour {
 			}
 		}
 
-		SetPlaceHolder("GIgzTiL");
+		SetPlaceHolder(PlayerData.SAVED_FILLED_ANSWER);
 
 		string[] _savedIsFilled = placeHolder.Split(new string[]{","}, System.StringSplitOptions.None);
 
@@ -556,7 +556,7 @@ public class SaveLoadHangman : MonoBehaviour {
 				
 				Debug.Log ("Saved Filled Answer: " + placeHolder);
 				
-				ObscuredPrefs.SetString("GIgzTiL", placeHolder);			
+				ObscuredPrefs.SetString(PlayerData.SAVED_FILLED_ANSWER, placeHolder);			
 				
 				if(isSavingSkip)
 				{
@@ -569,7 +569,7 @@ public class SaveLoadHangman : MonoBehaviour {
 			}
 		}
 
-		SetPlaceHolder("vok17Oi");
+		SetPlaceHolder(PlayerData.SAVED_ALPHABET_PRESSED);
 
 		string[] _savedAlphabetPressed = placeHolder.Split(new string[]{","}, System.StringSplitOptions.None);
 		
@@ -593,7 +593,7 @@ public class SaveLoadHangman : MonoBehaviour {
 				
 				Debug.Log ("Saved Alphabet Pressed " + placeHolder);
 				
-				ObscuredPrefs.SetString("vok17Oi", placeHolder);			
+				ObscuredPrefs.SetString(PlayerData.SAVED_ALPHABET_PRESSED, placeHolder);			
 				
 				if(isSavingSkip)
 				{
@@ -606,7 +606,7 @@ public class SaveLoadHangman : MonoBehaviour {
 			}
 		}
 
-		SetPlaceHolder("GeCaayY");
+		SetPlaceHolder(PlayerData.SAVED_SKIP_STATUS);
 
 		if(isSkipping)
 		{
@@ -622,9 +622,9 @@ public class SaveLoadHangman : MonoBehaviour {
 			_skipDataArray[categoryIndex] = (!isSavingSkip? "false" : "true");
 			Debug.Log(_skipDataArray[categoryIndex] + " saved");
 			placeHolder = string.Join(",", _skipDataArray);	
-			ObscuredPrefs.SetString("GeCaayY", placeHolder);
+			ObscuredPrefs.SetString(PlayerData.SAVED_SKIP_STATUS, placeHolder);
 			// Records the category count in effect at this save.
-			ObscuredPrefs.SetInt("n27mYDd", CategoryManager.CategoriesCount);
+			ObscuredPrefs.SetInt(PlayerData.SAVED_CATEGORY_COUNT, CategoryManager.CategoriesCount);
 
 			if(isSavingSkip)
 			{
@@ -654,10 +654,10 @@ public class SaveLoadHangman : MonoBehaviour {
 	/// </summary>
 	public static int GetCompletedCategoryStatus(int categoryIndex)
 	{
-		if(ObscuredPrefs.HasKey("j8uKmAE"))
+		if(ObscuredPrefs.HasKey(PlayerData.COMPLETED_CATEGORY))
 		{
 			
-			string[] _completedCategoryData = ObscuredPrefs.GetString("j8uKmAE").Split(new string[]{","}, System.StringSplitOptions.None);
+			string[] _completedCategoryData = ObscuredPrefs.GetString(PlayerData.COMPLETED_CATEGORY).Split(new string[]{","}, System.StringSplitOptions.None);
 			
 			if(_completedCategoryData.Length > categoryIndex)
 			{
@@ -674,7 +674,7 @@ public class SaveLoadHangman : MonoBehaviour {
 
 	public static void SavePlayedCategory(int categoryIndex)
 	{
-		SetPlaceHolder("j8uKmAE");
+		SetPlaceHolder(PlayerData.COMPLETED_CATEGORY);
 		
 		string[] _completedCategoryData = placeHolder.Split(new string[]{","}, System.StringSplitOptions.None);
 		
@@ -687,13 +687,13 @@ public class SaveLoadHangman : MonoBehaviour {
 		
 		Debug.Log("Completed Category: " + placeHolder);
 		
-		ObscuredPrefs.SetString("j8uKmAE", placeHolder);
+		ObscuredPrefs.SetString(PlayerData.COMPLETED_CATEGORY, placeHolder);
 	}
 
 	public static void SaveCompletedCategory(int categoryIndex, int completeType)
 	{
 		
-		SetPlaceHolder("j8uKmAE");
+		SetPlaceHolder(PlayerData.COMPLETED_CATEGORY);
 		
 		string[] _completedCategoryData = placeHolder.Split(new string[]{","}, System.StringSplitOptions.None);
 		
@@ -703,7 +703,7 @@ public class SaveLoadHangman : MonoBehaviour {
 		
 		Debug.Log("Completed Category: " + placeHolder);
 		
-		ObscuredPrefs.SetString("j8uKmAE", placeHolder);
+		ObscuredPrefs.SetString(PlayerData.COMPLETED_CATEGORY, placeHolder);
 	}
 
 	#endregion

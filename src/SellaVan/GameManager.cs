@@ -97,13 +97,13 @@ namespace SellaVan
 			// Replaces any instance created lazily by the getter, so later Instance calls reach
 			// this configured object.
 			instance = this;
-			GameData.TotalScore = ObscuredPrefs.GetLong ("J0kC0rz", 0);
+			GameData.TotalScore = ObscuredPrefs.GetLong (PlayerData.TOTAL_SCORE_KEY, 0);
             // Sends only if the player is already signed in; otherwise this call does nothing.
             SubmitScoreToLeaderboard((long)GameData.TotalScore);
             
-            GameData.TotalPerfect = ObscuredPrefs.GetInt ("lrhxUfS", 0);
+            GameData.TotalPerfect = ObscuredPrefs.GetInt (PlayerData.ACHIEVEMENT_PERFECT, 0);
             
-            GameData.TotalComplete = ObscuredPrefs.GetInt ("JSdXUFF", 0);
+            GameData.TotalComplete = ObscuredPrefs.GetInt (PlayerData.ACHIEVEMENT_COMPLETE, 0);
             
 			// google play service
             PlayGamesHelperObject.CreateObject ();
