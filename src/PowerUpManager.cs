@@ -305,27 +305,27 @@ public class PowerUpManager : MonoBehaviour
             // Copies the loop variables into locals so each listener captures its own tier and
             // category. Category 0/1/2 here is the _powerUpType used by the shop and the product
             // id.
-            var var     = i;
-            var varCat  = powerUpCategory;
-            BuyDeleteKeyShop[i].onClick.AddListener(() => OnBuyClicked(varCat, var));
+            var tier     = i;
+            var category = powerUpCategory;
+            BuyDeleteKeyShop[i].onClick.AddListener(() => OnBuyClicked(category, tier));
             BuyDeleteKeyShop[i].onClick.AddListener(OnButtonClicked);
         }
 
         powerUpCategory++;
         for (int i = 0; i < BuyAskAudienceShop.Length; i++) 
         {
-            var var     = i;
-            var varCat  = powerUpCategory;
-            BuyAskAudienceShop[i].onClick.AddListener(() => OnBuyClicked(varCat, var));
+            var tier     = i;
+            var category = powerUpCategory;
+            BuyAskAudienceShop[i].onClick.AddListener(() => OnBuyClicked(category, tier));
             BuyAskAudienceShop[i].onClick.AddListener(OnButtonClicked);
         }
 
         powerUpCategory++;
         for (int i = 0; i < BuyGetAllAnswerShop.Length; i++) 
         {
-            var var     = i;
-            var varCat  = powerUpCategory;
-            BuyGetAllAnswerShop[i].onClick.AddListener(() => OnBuyClicked(varCat, var));
+            var tier     = i;
+            var category = powerUpCategory;
+            BuyGetAllAnswerShop[i].onClick.AddListener(() => OnBuyClicked(category, tier));
             BuyGetAllAnswerShop[i].onClick.AddListener(OnButtonClicked);
         }
 
