@@ -858,21 +858,21 @@ public class PowerUpManager : MonoBehaviour
 
         //find the count of only unfilled answer letters
         //get the none disabled keyboard button
-        string wrongAnswer      = string.Empty;
-        // Despite its name, wrongAnswer collects each still-unfilled answer letter once, so
-        // repeated letters are counted once.
+        string unfilledLetters  = string.Empty;
+        // unfilledLetters collects each still-unfilled answer letter once, so repeated letters are
+        // counted once.
         for (int i=0;i<answer.Length;i++)
         {
-            if(filledAnswer[i] == false && wrongAnswer.IndexOf(answer[i]) < 0)
+            if(filledAnswer[i] == false && unfilledLetters.IndexOf(answer[i]) < 0)
             {
-                wrongAnswer += answer[i];
+                unfilledLetters += answer[i];
             }
         }
         
         // The count of unpressed keys minus the distinct letters still needed gives the number of
         // strikable wrong keys. For example, 20 unpressed keys and an unfilled part "APPLE" with 4
         // distinct letters leaves 16.
-        int realCount           = count - wrongAnswer.Length;
+        int realCount           = count - unfilledLetters.Length;
         
 
         if (realCount != 0)
@@ -1368,16 +1368,16 @@ public class PowerUpManager : MonoBehaviour
 
                 //find the count of only unfilled answer letters
                 //get the none disabled keyboard button
-                string wrongAnswer      = string.Empty;
+                string unfilledLetters  = string.Empty;
                 for (int i=0;i<answer.Length;i++)
                 {
-                    if(filledAnswer[i] == false && wrongAnswer.IndexOf(answer[i]) < 0)
+                    if(filledAnswer[i] == false && unfilledLetters.IndexOf(answer[i]) < 0)
                     {
-                        wrongAnswer += answer[i];
+                        unfilledLetters += answer[i];
                     }
                 }
 
-                int realCount           = count - wrongAnswer.Length;
+                int realCount           = count - unfilledLetters.Length;
 
                 // Disabled when no wrong key remains to strike, using the same count as
                 // OnDeleteKeyButtonClicked.
