@@ -240,10 +240,10 @@ public class PowerUpManager : MonoBehaviour
         }
     }
 
-    private IEnumerator DelayedHide(GameObject gameObject)
+    private IEnumerator DelayedHide(GameObject label)
     {
         yield return new WaitForSeconds(2.5f);
-        gameObject.SetActive(false);
+        label.SetActive(false);
     }
 
     private void Start()
