@@ -26,9 +26,9 @@ public class PowerUpShop : MonoBehaviour {
 			else
 			{
 				// The copy gives each listener its own index instead of the loop's final value.
-				int temp = i;
+				int buttonIndex = i;
 				BuyButton[i].onClick.AddListener(() => {
-					OnBuyClicked(temp);
+					OnBuyClicked(buttonIndex);
 				});
 			}
 		}
