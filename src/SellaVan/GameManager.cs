@@ -99,7 +99,7 @@ namespace SellaVan
 			instance = this;
 			GameData.TotalScore = ObscuredPrefs.GetLong (PlayerData.TOTAL_SCORE_KEY, 0);
             // Sends only if the player is already signed in; otherwise this call does nothing.
-            SubmitScoreToLeaderboard((long)GameData.TotalScore);
+            SubmitScoreToLeaderboard(GameData.TotalScore);
             
             GameData.TotalPerfect = ObscuredPrefs.GetInt (PlayerData.ACHIEVEMENT_PERFECT, 0);
             
