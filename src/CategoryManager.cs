@@ -57,11 +57,11 @@ public class CategoryManager : MonoBehaviour {
   }
 
   /// <summary>
-  /// Throws if the Questions resource is missing, because temp would be null.
+  /// Throws if the Questions resource is missing, because questionsAsset would be null.
   /// </summary>
   public static void LoadXMLQuestion() {
-    TextAsset temp = (TextAsset)Resources.Load("Questions");
-    xmlDoc.LoadXml(temp.text);
+    TextAsset questionsAsset = (TextAsset)Resources.Load("Questions");
+    xmlDoc.LoadXml(questionsAsset.text);
   }
 
   // Use this for initialization
@@ -146,16 +146,16 @@ public class CategoryManager : MonoBehaviour {
   }
 
   public void SaveUnlockedCategory() {
-    string tempString = string.Empty;
+    string unlockedFlags = string.Empty;
     for (int i = 0; i < UnlockedCategory.Count; i++) {
       if (UnlockedCategory[i]) {
-        tempString += "1";
+        unlockedFlags += "1";
       }
       else {
-        tempString += "0";
+        unlockedFlags += "0";
       }
     }
-    ObscuredPrefs.SetString(PlayerData.UNLOCKED_CATEGORY, tempString);
+    ObscuredPrefs.SetString(PlayerData.UNLOCKED_CATEGORY, unlockedFlags);
   }
 
   public void ResetTotalShown() {
