@@ -80,9 +80,9 @@ public class CategoryButton : MonoBehaviour {
     TreasureChest.gameObject.SetActive(true);
     // Completion status scale as read here: 0 is untouched, 1 to 3 are partial progress, 4 means
     // the chest can be opened, and 5 means it has been opened.
-    var tempInt = SaveLoadHangman.GetCompletedCategoryStatus(CategoryIndex);
-    if (tempInt >= 4) {
-      if (tempInt >= 5) {
+    var completionStatus = SaveLoadHangman.GetCompletedCategoryStatus(CategoryIndex);
+    if (completionStatus >= 4) {
+      if (completionStatus >= 5) {
         TreasureOpenChest.gameObject.SetActive(true);
         TreasureChest.gameObject.SetActive(false);
       }
@@ -93,7 +93,7 @@ public class CategoryButton : MonoBehaviour {
       TreasureChest.GetComponent<Image>().color = Color.white;
     }
     else {
-      if (tempInt > 0) {
+      if (completionStatus > 0) {
         NewNotificationIcon.SetActive(false);
       }
       TreasureChest.gameObject.SetActive(true);
@@ -138,8 +138,8 @@ public class CategoryButton : MonoBehaviour {
   /// shows it only once that category's status is at least 2.
   /// </summary>
   void CheckUnlocked() {
-    var tempInt = SaveLoadHangman.GetCompletedCategoryStatus(CategoryIndex);
-    if (tempInt >= 5) {
+    var completionStatus = SaveLoadHangman.GetCompletedCategoryStatus(CategoryIndex);
+    if (completionStatus >= 5) {
       if (_treasureAnimation == null) _treasureAnimation = TreasureChest.GetComponent<Animation>();
       AnimationManager.Instance.StopAnimateTreasure(_treasureAnimation);
       TreasureChest.gameObject.SetActive(false);
@@ -147,26 +147,26 @@ public class CategoryButton : MonoBehaviour {
       NewNotificationIcon.SetActive(false);
       CompletionStarSetActive(3, true);
     }
-    else if (tempInt >= 4) {
+    else if (completionStatus >= 4) {
       TreasureChest.GetComponent<Image>().color = Color.white;
       if (_treasureAnimation == null) _treasureAnimation = TreasureChest.GetComponent<Animation>();
       AnimationManager.Instance.AnimateTreasure(_treasureAnimation);
       NewNotificationIcon.SetActive(false);
       CompletionStarSetActive(3, true);
     }
-    else if (tempInt >= 3) {
+    else if (completionStatus >= 3) {
       TreasureChest.gameObject.SetActive(true);
       TreasureChest.GetComponent<Image>().color = CategoryManager.Instance.DisabledTreasureColor;
       NewNotificationIcon.SetActive(false);
       CompletionStarSetActive(2, true);
     }
-    else if (tempInt >= 2) {
+    else if (completionStatus >= 2) {
       TreasureChest.gameObject.SetActive(true);
       TreasureChest.GetComponent<Image>().color = CategoryManager.Instance.DisabledTreasureColor;
       NewNotificationIcon.SetActive(false);
       CompletionStarSetActive(1, true);
     }
-    else if (tempInt >= 1) {
+    else if (completionStatus >= 1) {
       NewNotificationIcon.SetActive(false);
       TreasureChest.gameObject.SetActive(true);
       TreasureChest.GetComponent<Image>().color = CategoryManager.Instance.DisabledTreasureColor;
