@@ -328,11 +328,11 @@ public class CategoryButton : MonoBehaviour {
     } while (_timeOutCount > 0 && !www.isDone);
 
     if (www.isDone && www.error == null) {
-      JSONObject tempObj = new JSONObject(www.text);
-      Debug.Log("JSON: " + url + "ResultCount: " + tempObj["resultCount"].n);
-      if (tempObj["resultCount"].n > 0) {
-        tempObj = new JSONObject(www.text)["results"][0];
-        if (tempObj.HasField("previewUrl")) {
+      JSONObject json = new JSONObject(www.text);
+      Debug.Log("JSON: " + url + "ResultCount: " + json["resultCount"].n);
+      if (json["resultCount"].n > 0) {
+        json = new JSONObject(www.text)["results"][0];
+        if (json.HasField("previewUrl")) {
         }
         else {
           Debug.LogError("Preview Url doesn't exist - " + Category + " - Questions: " + (index + 1));
