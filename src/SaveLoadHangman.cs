@@ -213,15 +213,15 @@ public class SaveLoadHangman : MonoBehaviour {
 	{
 		List<bool> savedFilledAnswer = new List<bool>();
 
-		string[] _savedAnswer = ObscuredPrefs.GetString(PlayerData.SAVED_FILLED_ANSWER).Split(new string[]{","}, System.StringSplitOptions.None);
+		string[] _savedIsFilled = ObscuredPrefs.GetString(PlayerData.SAVED_FILLED_ANSWER).Split(new string[]{","}, System.StringSplitOptions.None);
 
-		string str = _savedAnswer[categoryIndex];
+		string savedIsFilled = _savedIsFilled[categoryIndex];
 
-		char[] _charAnswer = str.ToCharArray();
+		char[] _charIsFilled = savedIsFilled.ToCharArray();
 
-		for(int i = 0; i < _charAnswer.Length; i++)
+		for(int i = 0; i < _charIsFilled.Length; i++)
 		{
-			if(_charAnswer[i] == '0')
+			if(_charIsFilled[i] == '0')
 			{
 				savedFilledAnswer.Add(false);
 			}
@@ -231,7 +231,7 @@ public class SaveLoadHangman : MonoBehaviour {
 			}
 		}
 
-		Debug.Log(new string(_charAnswer));
+		Debug.Log(new string(_charIsFilled));
 
 		return savedFilledAnswer;
 	}
@@ -242,13 +242,13 @@ public class SaveLoadHangman : MonoBehaviour {
 
 		string[] _pressedAlphabet = ObscuredPrefs.GetString(PlayerData.SAVED_ALPHABET_PRESSED).Split(new string[]{","}, System.StringSplitOptions.None);
 
-		string string_pressedAlphabet = _pressedAlphabet[categoryIndex];
+		string pressedAlphabet = _pressedAlphabet[categoryIndex];
 
-		char[] _charAnswer = string_pressedAlphabet.ToCharArray();
+		char[] _charPressedAlphabet = pressedAlphabet.ToCharArray();
 		
-		for(int i = 0; i < _charAnswer.Length; i++)
+		for(int i = 0; i < _charPressedAlphabet.Length; i++)
 		{
-			if(_charAnswer[i] == '0')
+			if(_charPressedAlphabet[i] == '0')
 			{
 				_pressedButton[i] = false;
 			}
