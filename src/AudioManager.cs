@@ -225,14 +225,14 @@ public class AudioManager : MonoBehaviour {
 	}
 
 	//function to load all audio at once
-	public void LoadAllAudio(List<string> fileName)
+	public void LoadAllAudio(List<string> trackIDs)
 	{
-		_totalAudioNeedToBeLoaded = fileName.Count;
-		for(int i = 0; i < fileName.Count; i++)
+		_totalAudioNeedToBeLoaded = trackIDs.Count;
+		for(int i = 0; i < trackIDs.Count; i++)
 		{
 			// This calls the two-argument overload, which has an empty body, so nothing is
 			// downloaded through this path.
-			GetAudioFromURL (fileName[i], (i >= 10) ? i.ToString() : "0" + i);
+			GetAudioFromURL (trackIDs[i], (i >= 10) ? i.ToString() : "0" + i);
 		}
 	}
 
