@@ -106,7 +106,7 @@ public class LiveManager : MonoBehaviour
         if (CurrentLive < MaxLive)
         {
             TimeSpan subtractedTime;
-            int recoveryImmunity = MinutePerLive * 60;
+            int secondsPerLive = MinutePerLive * 60;
             if (DateTime.UtcNow >= OldTime)
             {
                 subtractedTime = DateTime.UtcNow - OldTime;
@@ -135,9 +135,9 @@ public class LiveManager : MonoBehaviour
                         totalSecond -= CurrentRecoveryCounter;
                         // Both operands are int, so the division already truncates before the
                         // cast. The FloorToInt call does not change the result.
-                        CurrentLive += Mathf.FloorToInt((float)(totalSecond / recoveryImmunity));
+                        CurrentLive += Mathf.FloorToInt((float)(totalSecond / secondsPerLive));
                                                 
-                        CurrentRecoveryCounter = recoveryImmunity - (totalSecond % recoveryImmunity);
+                        CurrentRecoveryCounter = secondsPerLive - (totalSecond % secondsPerLive);
                     }
                     else
                     {
@@ -550,17 +550,17 @@ public class LiveManager : MonoBehaviour
 
     private IEnumerator MaxLiveSequential()
     {
-        int temp = CurrentLive;
+        int startIndex = CurrentLive;
         // The animation starts at an even index so it resumes from the start of the pair that
         // holds a half-filled heart.
-        if (temp % 2 != 0) temp--;
+        if (startIndex % 2 != 0) startIndex--;
 
         CurrentLive = MaxLive;
 
         QuizManager.Instance.SaveLiveAndTime();
         QuizManager.Instance.ForceSaveTime();
 
-        for (int i = temp; i < LiveHeart.Length; i++)
+        for (int i = startIndex; i < LiveHeart.Length; i++)
         {
             if (i < CurrentLive && i % 2 != 0 && i >= 0)
             {
