@@ -95,8 +95,7 @@ public class LiveManager : MonoBehaviour
         {
             // The stored string is DateTime.ToBinary output. If the key holds something that is
             // not an integer, Convert.ToInt64 throws.
-            long temp = Convert.ToInt64(ObscuredPrefs.GetString(PlayerData.DATE_TIME_KEY, "0"));
-            OldTime = DateTime.FromBinary(temp);
+            OldTime = DateTime.FromBinary(Convert.ToInt64(ObscuredPrefs.GetString(PlayerData.DATE_TIME_KEY, "0")));
         }
         else
         {
@@ -133,9 +132,9 @@ public class LiveManager : MonoBehaviour
                         CurrentLive++;
                         
                         totalSecond -= CurrentRecoveryCounter;
-                        // Both operands are int, so the division already truncates before the
-                        // cast. The FloorToInt call does not change the result.
-                        CurrentLive += Mathf.FloorToInt((float)(totalSecond / secondsPerLive));
+                        // Both operands are int, so the division already truncates. The
+                        // FloorToInt call does not change the result.
+                        CurrentLive += Mathf.FloorToInt(totalSecond / secondsPerLive);
                                                 
                         CurrentRecoveryCounter = secondsPerLive - (totalSecond % secondsPerLive);
                     }
