@@ -202,8 +202,8 @@ public class JSONDecoder : MonoBehaviour {
 		case JSONObject.Type.OBJECT:
 			for(int i = 0; i < obj.list.Count; i++)
 			{
-				string key = (string) obj.keys[i];
-				JSONObject obj2 = (JSONObject) obj.list[i];
+				string key = obj.keys[i];
+				JSONObject obj2 = obj.list[i];
 				
 				print(key);
 				AccessData(obj2);
