@@ -203,19 +203,19 @@ public class JSONDecoder : MonoBehaviour {
 			for(int i = 0; i < obj.list.Count; i++)
 			{
 				string key = obj.keys[i];
-				JSONObject obj2 = obj.list[i];
+				JSONObject child = obj.list[i];
 				
 				print(key);
-				AccessData(obj2);
+				AccessData(child);
 			}
 			
 			break;
 			
 		case JSONObject.Type.ARRAY:
 			{
-				foreach(JSONObject obj2 in obj.list)
+				foreach(JSONObject child in obj.list)
 				{
-					AccessData(obj2);
+					AccessData(child);
 				}
 			}
 			
