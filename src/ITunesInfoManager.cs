@@ -121,7 +121,7 @@ public class ITunesInfoManager : MonoBehaviour {
 		if (www.isDone && www.error == null) {
 			for(int i = 0; i < Thumbnail.Length; i++)  
 			{
-				Thumbnail [i].texture = www.texture as Texture;
+				Thumbnail [i].texture = www.texture;
 				Thumbnail[i].gameObject.SetActive(true);
 			}
 		} else {
