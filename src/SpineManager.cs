@@ -213,7 +213,7 @@ public class SpineManager : MonoBehaviour
 
         while (true)
         {
-            yield return new WaitForSeconds(10);
+            yield return new WaitForSeconds(_timeDelay);
 
             if (_isRepeatAnimating)
             {
