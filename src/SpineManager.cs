@@ -209,11 +209,11 @@ public class SpineManager : MonoBehaviour
 
     private IEnumerator RepeatCheckAnimationChange()
     {
-        float _timeDelay = 10.0f;
+        float timeDelay = 10.0f;
 
         while (true)
         {
-            yield return new WaitForSeconds(_timeDelay);
+            yield return new WaitForSeconds(timeDelay);
 
             if (_isRepeatAnimating)
             {
