@@ -71,8 +71,8 @@ public class SpineManager : MonoBehaviour
 
         for (int i = 0; i < HitTrioLestariButton.Length; ++i)
         {
-            int temp = i;
-            HitTrioLestariButton[i].onClick.AddListener(() => { OnGetHit(temp); });
+            int index = i;
+            HitTrioLestariButton[i].onClick.AddListener(() => { OnGetHit(index); });
         }
     }
 
