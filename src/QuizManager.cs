@@ -664,34 +664,34 @@ public class QuizManager : MonoBehaviour
         {
             Debug.Log("Load hangman normal");
             _answerLetter.Clear();
-            List<char> callData = new List<char>(SaveLoadHangman.GetSavedAnswer(_currentCategoryIndex));
-            for (int j = 0; j < callData.Count; j++)
+            List<char> savedAnswer = new List<char>(SaveLoadHangman.GetSavedAnswer(_currentCategoryIndex));
+            for (int j = 0; j < savedAnswer.Count; j++)
             {
-                _answerLetter.Add(callData[j]);
+                _answerLetter.Add(savedAnswer[j]);
             }
 
             _isLetterFilled.Clear();
-            List<bool> callData2 = new List<bool>(SaveLoadHangman.GetFilledAnswer(_currentCategoryIndex));
-            for (int j = 0; j < callData2.Count; j++)
+            List<bool> savedFilledAnswer = new List<bool>(SaveLoadHangman.GetFilledAnswer(_currentCategoryIndex));
+            for (int j = 0; j < savedFilledAnswer.Count; j++)
             {
-                _isLetterFilled.Add(callData2[j]);
+                _isLetterFilled.Add(savedFilledAnswer[j]);
             }
 
             // The saved array must hold at most 26 entries, the size of _pressedLetter.
-            bool[] boolData = SaveLoadHangman.GetPressedAlphabet(_currentCategoryIndex);
-            for (int i = 0; i < boolData.Length; i++)
+            bool[] savedPressedAlphabet = SaveLoadHangman.GetPressedAlphabet(_currentCategoryIndex);
+            for (int i = 0; i < savedPressedAlphabet.Length; i++)
             {
-                _pressedLetter[i] = boolData[i];
+                _pressedLetter[i] = savedPressedAlphabet[i];
             }
         }
         else if (QuestionDB.Gameplay[_questionIndex] == "multipleChoice")
         {
             Debug.Log("Load mulChoice normal");
             // The saved array must hold at most 3 entries, the size of _pressedAnswerButton.
-            bool[] boolData = SaveLoadHangman.GetPressedAnswerButton(_currentCategoryIndex);
-            for (int i = 0; i < boolData.Length; i++)
+            bool[] savedPressedAnswerButton = SaveLoadHangman.GetPressedAnswerButton(_currentCategoryIndex);
+            for (int i = 0; i < savedPressedAnswerButton.Length; i++)
             {
-                _pressedAnswerButton[i] = boolData[i];
+                _pressedAnswerButton[i] = savedPressedAnswerButton[i];
             }
         }
 
