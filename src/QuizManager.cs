@@ -1320,35 +1320,35 @@ public class QuizManager : MonoBehaviour
                 _currentAnswerBoxLocation = CenterAnswerLine.localPosition;
                 _currentAnswerBoxLocation = new Vector3(_currentAnswerBoxLocation.x - ((_answerBoxWidth * _wordInLine[lineCounter].Length / 2) - (_answerBoxWidth / 2)),
                         _currentAnswerBoxLocation.y - (lineCounter * _answerBoxHeight), _currentAnswerBoxLocation.z);
-                for (int wordCounter = 0; wordCounter < _wordInLine[lineCounter].Length; wordCounter++)
+                for (int column = 0; column < _wordInLine[lineCounter].Length; column++)
                 {
                     if (lineCounter == 0)
                     {
-                        if (_answerLetter[wordCounter] == ' ')
+                        if (_answerLetter[column] == ' ')
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = false;
+                            _usedAnswerBox[column + (lineCounter * 10)] = false;
                         }
                         else
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = true;
+                            _usedAnswerBox[column + (lineCounter * 10)] = true;
                         }
                     }
                     else
                     {
                         // Second-line letters are read at column + first-line length + 1, which
                         // skips the separator space. This holds for two lines only.
-                        if (_answerLetter[wordCounter + (_wordInLine[lineCounter - 1].Length + 1)] == ' ')
+                        if (_answerLetter[column + (_wordInLine[lineCounter - 1].Length + 1)] == ' ')
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = false;
+                            _usedAnswerBox[column + (lineCounter * 10)] = false;
                         }
                         else
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = true;
+                            _usedAnswerBox[column + (lineCounter * 10)] = true;
                         }
                     }
-                    _answerBoxLocation[wordCounter + (lineCounter * 10)] = _currentAnswerBoxLocation;
-                    AnswersLine[wordCounter + (lineCounter * 10)].localPosition = _currentAnswerBoxLocation;
-                    AnswersLineText[wordCounter + (lineCounter * 10)].text = string.Empty;
+                    _answerBoxLocation[column + (lineCounter * 10)] = _currentAnswerBoxLocation;
+                    AnswersLine[column + (lineCounter * 10)].localPosition = _currentAnswerBoxLocation;
+                    AnswersLineText[column + (lineCounter * 10)].text = string.Empty;
                     _currentAnswerBoxLocation = new Vector3(_currentAnswerBoxLocation.x + _answerBoxWidth, _currentAnswerBoxLocation.y, _currentAnswerBoxLocation.z);
                 }
             }
@@ -1463,12 +1463,12 @@ public class QuizManager : MonoBehaviour
         _isLetterFilled.Clear();
 
         SetupAnswersLine(answerString);
-        int extraLine = 0;
+        int answerIndex = 0;
         for (int lineCounter = 0; lineCounter < _wordInLine.Count; lineCounter++)
         {
             if (lineCounter > 0)
             {
-                extraLine++;
+                answerIndex++;
                 _answerLetter.Add(' ');
                 _isLetterFilled.Add(true);
             }
@@ -1479,37 +1479,36 @@ public class QuizManager : MonoBehaviour
             _currentAnswerBoxLocation = new Vector3(_currentAnswerBoxLocation.x - (_answerBoxWidth * _wordInLine[lineCounter].Length / 2 - _answerBoxWidth / 2),
                     _currentAnswerBoxLocation.y - (lineCounter * _answerBoxHeight), _currentAnswerBoxLocation.z);
 
-            for (int wordCounter = 0; wordCounter < _wordInLine[lineCounter].Length; wordCounter++)
+            for (int column = 0; column < _wordInLine[lineCounter].Length; column++)
             {
-                // In this method extraLine counts characters of newAnswer, not lines. The bound
-                // stops at the end of the answer.
-                if (extraLine < newAnswer.Length)
+                // The bound stops at the end of the answer.
+                if (answerIndex < newAnswer.Length)
                 {
                     // Letters found in AllowedLetter, compared in lowercase, become blanks to
                     // guess. Every other character is shown from the start, and a space gets no
                     // visible box.
-                    if (AllowedLetter.IndexOf(char.ToLower(newAnswer[extraLine])) >= 0)
+                    if (AllowedLetter.IndexOf(char.ToLower(newAnswer[answerIndex])) >= 0)
                     {
-                        _answerLetter.Add(newAnswer[extraLine]);
+                        _answerLetter.Add(newAnswer[answerIndex]);
                         _isLetterFilled.Add(false);
-                        _usedAnswerBox[wordCounter + (lineCounter * 10)] = true;
+                        _usedAnswerBox[column + (lineCounter * 10)] = true;
                     }
                     else
                     {
-                        _answerLetter.Add(newAnswer[extraLine]);
+                        _answerLetter.Add(newAnswer[answerIndex]);
                         _isLetterFilled.Add(true);
-                        if (newAnswer[extraLine] == ' ')
+                        if (newAnswer[answerIndex] == ' ')
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = false;
+                            _usedAnswerBox[column + (lineCounter * 10)] = false;
                         }
                         else
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = true;
+                            _usedAnswerBox[column + (lineCounter * 10)] = true;
                         }
                     }
-                    _answerBoxLocation[wordCounter + (lineCounter * 10)] = _currentAnswerBoxLocation;
+                    _answerBoxLocation[column + (lineCounter * 10)] = _currentAnswerBoxLocation;
                     _currentAnswerBoxLocation = new Vector3(_currentAnswerBoxLocation.x + _answerBoxWidth, _currentAnswerBoxLocation.y, _currentAnswerBoxLocation.z);
-                    extraLine++;
+                    answerIndex++;
                 }
             }
         }
