@@ -628,9 +628,7 @@ public class QuizManager : MonoBehaviour
 
         // The stored time only moves forward; a stored time later than now is kept. A missing
         // value reads as "0", which is the earliest DateTime, so the first save always writes.
-        long temp;
-        temp = Convert.ToInt64(ObscuredPrefs.GetString(PlayerData.DATE_TIME_KEY, "0"));
-        DateTime lastSaved = DateTime.FromBinary(temp);
+        DateTime lastSaved = DateTime.FromBinary(Convert.ToInt64(ObscuredPrefs.GetString(PlayerData.DATE_TIME_KEY, "0")));
         if (lastSaved <= DateTime.UtcNow)
         {
             ObscuredPrefs.SetString(PlayerData.DATE_TIME_KEY, DateTime.UtcNow.ToBinary().ToString());
