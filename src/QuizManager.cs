@@ -1755,25 +1755,25 @@ public class QuizManager : MonoBehaviour
     /// </summary>
     IEnumerator AnimateRefreshScore(long initial)
     {
-        float temp = initial;
-        if (temp < (long)GameData.Score)
+        float shownScore = initial;
+        if (shownScore < (long)GameData.Score)
         {
             float speed = ((long)GameData.Score - initial) / 0.5f;
-            while (temp != (long)GameData.Score)
+            while (shownScore != (long)GameData.Score)
             {
                 AnimationManager.Instance.EnterScoreAnimation();
-                temp = Mathf.Clamp(temp + (Time.deltaTime * speed), initial, (long)GameData.Score);
-                ScoreText.text = string.Empty + (int)temp;
+                shownScore = Mathf.Clamp(shownScore + (Time.deltaTime * speed), initial, (long)GameData.Score);
+                ScoreText.text = string.Empty + (int)shownScore;
                 yield return null;
             }
         }
         else
         {
             float speed = (initial - (long)GameData.Score) / 0.5f;
-            while (temp != (long)GameData.Score)
+            while (shownScore != (long)GameData.Score)
             {
-                temp = Mathf.Clamp(temp - (Time.deltaTime * speed), (long)GameData.Score, initial);
-                ScoreText.text = string.Empty + (int)temp;
+                shownScore = Mathf.Clamp(shownScore - (Time.deltaTime * speed), (long)GameData.Score, initial);
+                ScoreText.text = string.Empty + (int)shownScore;
                 yield return null;
             }
         }
