@@ -202,20 +202,20 @@ public class JSONDecoder : MonoBehaviour {
 		case JSONObject.Type.OBJECT:
 			for(int i = 0; i < obj.list.Count; i++)
 			{
-				string key = (string) obj.keys[i];
-				JSONObject obj2 = (JSONObject) obj.list[i];
+				string key = obj.keys[i];
+				JSONObject child = obj.list[i];
 				
 				print(key);
-				AccessData(obj2);
+				AccessData(child);
 			}
 			
 			break;
 			
 		case JSONObject.Type.ARRAY:
 			{
-				foreach(JSONObject obj2 in obj.list)
+				foreach(JSONObject child in obj.list)
 				{
-					AccessData(obj2);
+					AccessData(child);
 				}
 			}
 			

@@ -628,9 +628,7 @@ public class QuizManager : MonoBehaviour
 
         // The stored time only moves forward; a stored time later than now is kept. A missing
         // value reads as "0", which is the earliest DateTime, so the first save always writes.
-        long temp;
-        temp = Convert.ToInt64(ObscuredPrefs.GetString(PlayerData.DATE_TIME_KEY, "0"));
-        DateTime lastSaved = DateTime.FromBinary(temp);
+        DateTime lastSaved = DateTime.FromBinary(Convert.ToInt64(ObscuredPrefs.GetString(PlayerData.DATE_TIME_KEY, "0")));
         if (lastSaved <= DateTime.UtcNow)
         {
             ObscuredPrefs.SetString(PlayerData.DATE_TIME_KEY, DateTime.UtcNow.ToBinary().ToString());
@@ -664,34 +662,34 @@ public class QuizManager : MonoBehaviour
         {
             Debug.Log("Load hangman normal");
             _answerLetter.Clear();
-            List<char> callData = new List<char>(SaveLoadHangman.GetSavedAnswer(_currentCategoryIndex));
-            for (int j = 0; j < callData.Count; j++)
+            List<char> savedAnswer = new List<char>(SaveLoadHangman.GetSavedAnswer(_currentCategoryIndex));
+            for (int j = 0; j < savedAnswer.Count; j++)
             {
-                _answerLetter.Add(callData[j]);
+                _answerLetter.Add(savedAnswer[j]);
             }
 
             _isLetterFilled.Clear();
-            List<bool> callData2 = new List<bool>(SaveLoadHangman.GetFilledAnswer(_currentCategoryIndex));
-            for (int j = 0; j < callData2.Count; j++)
+            List<bool> savedFilledAnswer = new List<bool>(SaveLoadHangman.GetFilledAnswer(_currentCategoryIndex));
+            for (int j = 0; j < savedFilledAnswer.Count; j++)
             {
-                _isLetterFilled.Add(callData2[j]);
+                _isLetterFilled.Add(savedFilledAnswer[j]);
             }
 
             // The saved array must hold at most 26 entries, the size of _pressedLetter.
-            bool[] boolData = SaveLoadHangman.GetPressedAlphabet(_currentCategoryIndex);
-            for (int i = 0; i < boolData.Length; i++)
+            bool[] savedPressedAlphabet = SaveLoadHangman.GetPressedAlphabet(_currentCategoryIndex);
+            for (int i = 0; i < savedPressedAlphabet.Length; i++)
             {
-                _pressedLetter[i] = boolData[i];
+                _pressedLetter[i] = savedPressedAlphabet[i];
             }
         }
         else if (QuestionDB.Gameplay[_questionIndex] == "multipleChoice")
         {
             Debug.Log("Load mulChoice normal");
             // The saved array must hold at most 3 entries, the size of _pressedAnswerButton.
-            bool[] boolData = SaveLoadHangman.GetPressedAnswerButton(_currentCategoryIndex);
-            for (int i = 0; i < boolData.Length; i++)
+            bool[] savedPressedAnswerButton = SaveLoadHangman.GetPressedAnswerButton(_currentCategoryIndex);
+            for (int i = 0; i < savedPressedAnswerButton.Length; i++)
             {
-                _pressedAnswerButton[i] = boolData[i];
+                _pressedAnswerButton[i] = savedPressedAnswerButton[i];
             }
         }
 
@@ -1320,35 +1318,35 @@ public class QuizManager : MonoBehaviour
                 _currentAnswerBoxLocation = CenterAnswerLine.localPosition;
                 _currentAnswerBoxLocation = new Vector3(_currentAnswerBoxLocation.x - ((_answerBoxWidth * _wordInLine[lineCounter].Length / 2) - (_answerBoxWidth / 2)),
                         _currentAnswerBoxLocation.y - (lineCounter * _answerBoxHeight), _currentAnswerBoxLocation.z);
-                for (int wordCounter = 0; wordCounter < _wordInLine[lineCounter].Length; wordCounter++)
+                for (int column = 0; column < _wordInLine[lineCounter].Length; column++)
                 {
                     if (lineCounter == 0)
                     {
-                        if (_answerLetter[wordCounter] == ' ')
+                        if (_answerLetter[column] == ' ')
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = false;
+                            _usedAnswerBox[column + (lineCounter * 10)] = false;
                         }
                         else
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = true;
+                            _usedAnswerBox[column + (lineCounter * 10)] = true;
                         }
                     }
                     else
                     {
                         // Second-line letters are read at column + first-line length + 1, which
                         // skips the separator space. This holds for two lines only.
-                        if (_answerLetter[wordCounter + (_wordInLine[lineCounter - 1].Length + 1)] == ' ')
+                        if (_answerLetter[column + (_wordInLine[lineCounter - 1].Length + 1)] == ' ')
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = false;
+                            _usedAnswerBox[column + (lineCounter * 10)] = false;
                         }
                         else
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = true;
+                            _usedAnswerBox[column + (lineCounter * 10)] = true;
                         }
                     }
-                    _answerBoxLocation[wordCounter + (lineCounter * 10)] = _currentAnswerBoxLocation;
-                    AnswersLine[wordCounter + (lineCounter * 10)].localPosition = _currentAnswerBoxLocation;
-                    AnswersLineText[wordCounter + (lineCounter * 10)].text = string.Empty;
+                    _answerBoxLocation[column + (lineCounter * 10)] = _currentAnswerBoxLocation;
+                    AnswersLine[column + (lineCounter * 10)].localPosition = _currentAnswerBoxLocation;
+                    AnswersLineText[column + (lineCounter * 10)].text = string.Empty;
                     _currentAnswerBoxLocation = new Vector3(_currentAnswerBoxLocation.x + _answerBoxWidth, _currentAnswerBoxLocation.y, _currentAnswerBoxLocation.z);
                 }
             }
@@ -1463,12 +1461,12 @@ public class QuizManager : MonoBehaviour
         _isLetterFilled.Clear();
 
         SetupAnswersLine(answerString);
-        int extraLine = 0;
+        int answerIndex = 0;
         for (int lineCounter = 0; lineCounter < _wordInLine.Count; lineCounter++)
         {
             if (lineCounter > 0)
             {
-                extraLine++;
+                answerIndex++;
                 _answerLetter.Add(' ');
                 _isLetterFilled.Add(true);
             }
@@ -1479,37 +1477,36 @@ public class QuizManager : MonoBehaviour
             _currentAnswerBoxLocation = new Vector3(_currentAnswerBoxLocation.x - (_answerBoxWidth * _wordInLine[lineCounter].Length / 2 - _answerBoxWidth / 2),
                     _currentAnswerBoxLocation.y - (lineCounter * _answerBoxHeight), _currentAnswerBoxLocation.z);
 
-            for (int wordCounter = 0; wordCounter < _wordInLine[lineCounter].Length; wordCounter++)
+            for (int column = 0; column < _wordInLine[lineCounter].Length; column++)
             {
-                // In this method extraLine counts characters of newAnswer, not lines. The bound
-                // stops at the end of the answer.
-                if (extraLine < newAnswer.Length)
+                // The bound stops at the end of the answer.
+                if (answerIndex < newAnswer.Length)
                 {
                     // Letters found in AllowedLetter, compared in lowercase, become blanks to
                     // guess. Every other character is shown from the start, and a space gets no
                     // visible box.
-                    if (AllowedLetter.IndexOf(char.ToLower(newAnswer[extraLine])) >= 0)
+                    if (AllowedLetter.IndexOf(char.ToLower(newAnswer[answerIndex])) >= 0)
                     {
-                        _answerLetter.Add(newAnswer[extraLine]);
+                        _answerLetter.Add(newAnswer[answerIndex]);
                         _isLetterFilled.Add(false);
-                        _usedAnswerBox[wordCounter + (lineCounter * 10)] = true;
+                        _usedAnswerBox[column + (lineCounter * 10)] = true;
                     }
                     else
                     {
-                        _answerLetter.Add(newAnswer[extraLine]);
+                        _answerLetter.Add(newAnswer[answerIndex]);
                         _isLetterFilled.Add(true);
-                        if (newAnswer[extraLine] == ' ')
+                        if (newAnswer[answerIndex] == ' ')
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = false;
+                            _usedAnswerBox[column + (lineCounter * 10)] = false;
                         }
                         else
                         {
-                            _usedAnswerBox[wordCounter + (lineCounter * 10)] = true;
+                            _usedAnswerBox[column + (lineCounter * 10)] = true;
                         }
                     }
-                    _answerBoxLocation[wordCounter + (lineCounter * 10)] = _currentAnswerBoxLocation;
+                    _answerBoxLocation[column + (lineCounter * 10)] = _currentAnswerBoxLocation;
                     _currentAnswerBoxLocation = new Vector3(_currentAnswerBoxLocation.x + _answerBoxWidth, _currentAnswerBoxLocation.y, _currentAnswerBoxLocation.z);
-                    extraLine++;
+                    answerIndex++;
                 }
             }
         }
@@ -1758,25 +1755,25 @@ public class QuizManager : MonoBehaviour
     /// </summary>
     IEnumerator AnimateRefreshScore(long initial)
     {
-        float temp = initial;
-        if (temp < (long)GameData.Score)
+        float shownScore = initial;
+        if (shownScore < (long)GameData.Score)
         {
             float speed = ((long)GameData.Score - initial) / 0.5f;
-            while (temp != (long)GameData.Score)
+            while (shownScore != (long)GameData.Score)
             {
                 AnimationManager.Instance.EnterScoreAnimation();
-                temp = Mathf.Clamp(temp + (Time.deltaTime * speed), initial, (long)GameData.Score);
-                ScoreText.text = string.Empty + (int)temp;
+                shownScore = Mathf.Clamp(shownScore + (Time.deltaTime * speed), initial, (long)GameData.Score);
+                ScoreText.text = string.Empty + (int)shownScore;
                 yield return null;
             }
         }
         else
         {
             float speed = (initial - (long)GameData.Score) / 0.5f;
-            while (temp != (long)GameData.Score)
+            while (shownScore != (long)GameData.Score)
             {
-                temp = Mathf.Clamp(temp - (Time.deltaTime * speed), (long)GameData.Score, initial);
-                ScoreText.text = string.Empty + (int)temp;
+                shownScore = Mathf.Clamp(shownScore - (Time.deltaTime * speed), (long)GameData.Score, initial);
+                ScoreText.text = string.Empty + (int)shownScore;
                 yield return null;
             }
         }

@@ -71,8 +71,8 @@ public class SpineManager : MonoBehaviour
 
         for (int i = 0; i < HitTrioLestariButton.Length; ++i)
         {
-            int temp = i;
-            HitTrioLestariButton[i].onClick.AddListener(() => { OnGetHit(temp); });
+            int index = i;
+            HitTrioLestariButton[i].onClick.AddListener(() => { OnGetHit(index); });
         }
     }
 
@@ -209,11 +209,11 @@ public class SpineManager : MonoBehaviour
 
     private IEnumerator RepeatCheckAnimationChange()
     {
-        float _timeDelay = 10.0f;
+        float timeDelay = 10.0f;
 
         while (true)
         {
-            yield return new WaitForSeconds(10);
+            yield return new WaitForSeconds(timeDelay);
 
             if (_isRepeatAnimating)
             {
