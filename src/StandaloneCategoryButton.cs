@@ -37,19 +37,19 @@ public class StandaloneCategoryButton : MonoBehaviour
 		{
 			XMLManager = Object.FindObjectOfType<StandaloneXMLManager>();
 		}
-		if ((bool)ViewButton)
+		if (ViewButton)
 		{
 			// Clearing listeners first keeps re-enabling the row from adding a second handler and
 			// firing the action twice.
 			ViewButton.onClick.RemoveAllListeners();
 			ViewButton.onClick.AddListener(OnViewClicked);
 		}
-		if ((bool)EditButton)
+		if (EditButton)
 		{
 			EditButton.onClick.RemoveAllListeners();
 			EditButton.onClick.AddListener(OnEditClicked);
 		}
-		if ((bool)DeleteButton)
+		if (DeleteButton)
 		{
 			DeleteButton.onClick.RemoveAllListeners();
 			DeleteButton.onClick.AddListener(OnDeleteClicked);

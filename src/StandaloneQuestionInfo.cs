@@ -35,12 +35,12 @@ public class StandaloneQuestionInfo : MonoBehaviour
 		{
 			XMLManager = Object.FindObjectOfType<StandaloneXMLManager>();
 		}
-		if ((bool)EditButton)
+		if (EditButton)
 		{
 			EditButton.onClick.RemoveAllListeners();
 			EditButton.onClick.AddListener(OnEditClicked);
 		}
-		if ((bool)DeleteButton)
+		if (DeleteButton)
 		{
 			DeleteButton.onClick.RemoveAllListeners();
 			DeleteButton.onClick.AddListener(OnDeleteClicked);
