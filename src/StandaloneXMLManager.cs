@@ -495,8 +495,7 @@ public class StandaloneXMLManager : MonoBehaviour
             ShowAlert("Point to unlock must be a number");
             return;
         }
-        bool IsValid = IsCategoryValid();
-        if (IsValid)
+        if (IsCategoryValid())
         {
             CategorySpawned = false;
             AddNewCategory();
@@ -520,8 +519,7 @@ public class StandaloneXMLManager : MonoBehaviour
         {
             newOtherAnswer.Add(OtherAnswerList[i].GetComponent<InputField>().text);
         }
-        bool IsValid = IsQuestionValid();
-        if (IsValid){
+        if (IsQuestionValid()){
             AddNewQuestion();
             // The new question takes the last index, so only its own tile is spawned instead of
             // rebuilding the grid.
@@ -667,8 +665,7 @@ public class StandaloneXMLManager : MonoBehaviour
             ShowAlert("Point to unlock must be a number");
             return;
         }
-        bool IsValid = IsCategoryValid();
-        if (IsValid){
+        if (IsCategoryValid()){
             CategoryButtonList[editCategoryIndex].GetComponent<StandaloneCategoryButton>().EditProperty(newCategoryName, newPointToUnlock);
             EditCategory();
             EditWindow.SetActive(false);
@@ -691,8 +688,7 @@ public class StandaloneXMLManager : MonoBehaviour
         {
             newOtherAnswer.Add(OtherAnswerListOnEdit[i].GetComponent<InputField>().text);
         }
-        bool IsValid = IsQuestionValid();
-        if (IsValid){
+        if (IsQuestionValid()){
             // The tile is updated before the stored question so the list and the data show the
             // same values once the window closes.
             QuestionList[editQuestionIndex].GetComponent<StandaloneQuestionInfo>().EditProperty(newSongTitle, newCorrectAnswer);
