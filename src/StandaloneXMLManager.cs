@@ -965,8 +965,7 @@ public class StandaloneXMLManager : MonoBehaviour
         {
             return false;
         }
-        string check = url.Substring(url.Length-tailLength);
-        return (check == tailString);
+        return (url.Substring(url.Length-tailLength) == tailString);
     }
 
     /// <summary>
