@@ -870,10 +870,10 @@ public class StandaloneXMLManager : MonoBehaviour
     private void LoadXML()
     {
         DeleteAllCategories();
-        var question = Resources.Load<TextAsset>("Questions");
+        var questionsAsset = Resources.Load<TextAsset>("Questions");
         // No resolver is set, so external entities and DTDs in the file are not fetched.
         xmlDoc.XmlResolver = null;
-        xmlDoc.LoadXml(question.text);
+        xmlDoc.LoadXml(questionsAsset.text);
         categoryIndex = 0;
 
         // Each Categories element under QuestionDB is one category, with name and points
