@@ -55,7 +55,7 @@ public class StandaloneCategoryButton : MonoBehaviour
 			DeleteButton.onClick.AddListener(OnDeleteClicked);
 		}
 		// Runs on every enable, so the label is rebuilt each time the row is shown.
-		StartCoroutine(SetVariable());
+		StartCoroutine(SetLabelWhenSpawned());
 	}
 
 	private void OnViewClicked()
@@ -76,7 +76,7 @@ public class StandaloneCategoryButton : MonoBehaviour
 		XMLManager.OnDeleteCategoryClicked(CategoryIndex);
 	}
 
-	private IEnumerator SetVariable()
+	private IEnumerator SetLabelWhenSpawned()
 	{
 		// Waits a frame at a time until the manager reports categories spawned, so the label uses
 		// values set after spawning.
