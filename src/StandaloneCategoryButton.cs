@@ -37,25 +37,25 @@ public class StandaloneCategoryButton : MonoBehaviour
 		{
 			XMLManager = Object.FindObjectOfType<StandaloneXMLManager>();
 		}
-		if ((bool)ViewButton)
+		if (ViewButton)
 		{
 			// Clearing listeners first keeps re-enabling the row from adding a second handler and
 			// firing the action twice.
 			ViewButton.onClick.RemoveAllListeners();
 			ViewButton.onClick.AddListener(OnViewClicked);
 		}
-		if ((bool)EditButton)
+		if (EditButton)
 		{
 			EditButton.onClick.RemoveAllListeners();
 			EditButton.onClick.AddListener(OnEditClicked);
 		}
-		if ((bool)DeleteButton)
+		if (DeleteButton)
 		{
 			DeleteButton.onClick.RemoveAllListeners();
 			DeleteButton.onClick.AddListener(OnDeleteClicked);
 		}
 		// Runs on every enable, so the label is rebuilt each time the row is shown.
-		StartCoroutine(SetVariable());
+		StartCoroutine(SetLabelWhenSpawned());
 	}
 
 	private void OnViewClicked()
@@ -76,7 +76,7 @@ public class StandaloneCategoryButton : MonoBehaviour
 		XMLManager.OnDeleteCategoryClicked(CategoryIndex);
 	}
 
-	private IEnumerator SetVariable()
+	private IEnumerator SetLabelWhenSpawned()
 	{
 		// Waits a frame at a time until the manager reports categories spawned, so the label uses
 		// values set after spawning.
