@@ -250,7 +250,7 @@ public class QuizManager : MonoBehaviour
 
         if (ScoreText != null)
         {
-            GameData.Score = (ObscuredLong)ObscuredPrefs.GetLong(PlayerData.POINT_COUNT_KEY, 0);
+            GameData.Score = ObscuredPrefs.GetLong(PlayerData.POINT_COUNT_KEY, 0);
             ScoreText.text = string.Empty + GameData.Score;
         }
 
@@ -494,8 +494,8 @@ public class QuizManager : MonoBehaviour
     public void ShowRewardTreasure()
     {
         AnimationManager.Instance.EnterLiveRestoredLabel();
-        GameData.Score = (ObscuredLong)((long)GameData.Score + CompleteRewardPoint);
-        GameData.TotalScore = (ObscuredLong)((long)GameData.TotalScore + CompleteRewardPoint);
+        GameData.Score += CompleteRewardPoint;
+        GameData.TotalScore += CompleteRewardPoint;
         CompleteRewardText.text = string.Empty + CompleteRewardPoint;
     }
 
@@ -510,7 +510,7 @@ public class QuizManager : MonoBehaviour
         yield return new WaitForSeconds(0.7f);
         AudioManager.Instance.PlayGetStarTreasure();
         // The animation starts from the score before the reward.
-        RefreshScoreText((long)GameData.Score - CompleteRewardPoint);
+        RefreshScoreText(GameData.Score - CompleteRewardPoint);
     }
 
     /// <summary>
@@ -621,8 +621,8 @@ public class QuizManager : MonoBehaviour
 
     public void SaveLiveAndTime()
     {
-        ObscuredPrefs.SetLong(PlayerData.POINT_COUNT_KEY, (long)GameData.Score);
-        ObscuredPrefs.SetLong(PlayerData.TOTAL_SCORE_KEY, (long)GameData.TotalScore);
+        ObscuredPrefs.SetLong(PlayerData.POINT_COUNT_KEY, GameData.Score);
+        ObscuredPrefs.SetLong(PlayerData.TOTAL_SCORE_KEY, GameData.TotalScore);
         ObscuredPrefs.SetInt(PlayerData.LIVE_COUNT_KEY, LiveManager.Instance.CurrentLive);
         ObscuredPrefs.SetInt(PlayerData.RECOVERY_COUNT_KEY, LiveManager.Instance.CurrentRecoveryCounter);
 
@@ -635,7 +635,7 @@ public class QuizManager : MonoBehaviour
         }
 
         // Every save also submits the total score.
-        GameManager.Instance.SubmitScoreToLeaderboard((long)GameData.TotalScore);
+        GameManager.Instance.SubmitScoreToLeaderboard(GameData.TotalScore);
     }
 
     /// <summary>
@@ -922,8 +922,8 @@ public class QuizManager : MonoBehaviour
         AnimationManager.Instance.EnterTrackLostLabel();
         _nextTrackIDInvalid = false;
         _isLoadData = false;
-        GameData.Score = (ObscuredLong)((long)GameData.Score + HangmanCompletePoint[0]);
-        GameData.TotalScore = (ObscuredLong)((long)GameData.TotalScore + HangmanCompletePoint[0]);
+        GameData.Score += HangmanCompletePoint[0];
+        GameData.TotalScore += HangmanCompletePoint[0];
         if (_isUsingSkip)
         {
             _questionIndex += 2;
@@ -960,7 +960,7 @@ public class QuizManager : MonoBehaviour
         OnNextQuestionEvent();
         // The points were added when the track was found missing, so the count animates from the
         // value before them.
-        RefreshScoreText((long)GameData.Score - HangmanCompletePoint[0]);
+        RefreshScoreText(GameData.Score - HangmanCompletePoint[0]);
         // A lost last track has already finished the category, so its end label shows.
         if (_isQuizFinished)
         {
@@ -1058,7 +1058,7 @@ public class QuizManager : MonoBehaviour
                     Debug.Log("On Next Question Clicked");
                     _isLoadData = false;
                     OnNextQuestionEvent();
-                    RefreshScoreText(true, (long)GameData.Score);
+                    RefreshScoreText(true, GameData.Score);
                     LoadNextAudio();
                     // For the same reason, the skip path still has to prepare the new question's
                     // data.
@@ -1085,8 +1085,8 @@ public class QuizManager : MonoBehaviour
                 AnimationManager.Instance.EnterTrackLostLabel();
                 _nextTrackIDInvalid = false;
                 _isLoadData = false;
-                GameData.Score = (ObscuredLong)((long)GameData.Score + HangmanCompletePoint[0]);
-                GameData.TotalScore = (ObscuredLong)((long)GameData.TotalScore + HangmanCompletePoint[0]);
+                GameData.Score += HangmanCompletePoint[0];
+                GameData.TotalScore += HangmanCompletePoint[0];
                 if (_isUsingSkip)
                 {
                     _questionIndex += 2;
@@ -1738,8 +1738,8 @@ public class QuizManager : MonoBehaviour
         if (!isFromNextQuestion)
         {
             StartCoroutine(AnimateRefreshScore(initial));
-            ObscuredPrefs.SetLong(PlayerData.POINT_COUNT_KEY, (long)GameData.Score);
-            ObscuredPrefs.SetLong(PlayerData.TOTAL_SCORE_KEY, (long)GameData.TotalScore);
+            ObscuredPrefs.SetLong(PlayerData.POINT_COUNT_KEY, GameData.Score);
+            ObscuredPrefs.SetLong(PlayerData.TOTAL_SCORE_KEY, GameData.TotalScore);
         }
         else
         {
@@ -1756,23 +1756,23 @@ public class QuizManager : MonoBehaviour
     IEnumerator AnimateRefreshScore(long initial)
     {
         float shownScore = initial;
-        if (shownScore < (long)GameData.Score)
+        if (shownScore < GameData.Score)
         {
-            float speed = ((long)GameData.Score - initial) / 0.5f;
-            while (shownScore != (long)GameData.Score)
+            float speed = (GameData.Score - initial) / 0.5f;
+            while (shownScore != GameData.Score)
             {
                 AnimationManager.Instance.EnterScoreAnimation();
-                shownScore = Mathf.Clamp(shownScore + (Time.deltaTime * speed), initial, (long)GameData.Score);
+                shownScore = Mathf.Clamp(shownScore + (Time.deltaTime * speed), initial, GameData.Score);
                 ScoreText.text = string.Empty + (int)shownScore;
                 yield return null;
             }
         }
         else
         {
-            float speed = (initial - (long)GameData.Score) / 0.5f;
-            while (shownScore != (long)GameData.Score)
+            float speed = (initial - GameData.Score) / 0.5f;
+            while (shownScore != GameData.Score)
             {
-                shownScore = Mathf.Clamp(shownScore - (Time.deltaTime * speed), (long)GameData.Score, initial);
+                shownScore = Mathf.Clamp(shownScore - (Time.deltaTime * speed), GameData.Score, initial);
                 ScoreText.text = string.Empty + (int)shownScore;
                 yield return null;
             }
@@ -1865,20 +1865,20 @@ public class QuizManager : MonoBehaviour
         if (isCategoryPerfect)
         {
             GameData.TotalPerfect++;
-            ObscuredPrefs.SetInt(PlayerData.ACHIEVEMENT_PERFECT, (int)GameData.TotalPerfect);
-            if ((int)GameData.TotalPerfect == 1)
+            ObscuredPrefs.SetInt(PlayerData.ACHIEVEMENT_PERFECT, GameData.TotalPerfect);
+            if (GameData.TotalPerfect == 1)
             {
                 Social.ReportProgress("ACHIEVEMENT_ID_PERFECT_1", 100.0f, AchievementReport);
             }
-            else if ((int)GameData.TotalPerfect == 3)
+            else if (GameData.TotalPerfect == 3)
             {
                 Social.ReportProgress("ACHIEVEMENT_ID_PERFECT_3", 100.0f, AchievementReport);
             }
-            else if ((int)GameData.TotalPerfect == 5)
+            else if (GameData.TotalPerfect == 5)
             {
                 Social.ReportProgress("ACHIEVEMENT_ID_PERFECT_5", 100.0f, AchievementReport);
             }
-            else if ((int)GameData.TotalPerfect == 10)
+            else if (GameData.TotalPerfect == 10)
             {
                 Social.ReportProgress("ACHIEVEMENT_ID_PERFECT_10", 100.0f, AchievementReport);
             }
@@ -1886,20 +1886,20 @@ public class QuizManager : MonoBehaviour
         else
         {
             GameData.TotalComplete++;
-            ObscuredPrefs.SetInt(PlayerData.ACHIEVEMENT_COMPLETE, (int)GameData.TotalComplete);
-            if ((int)GameData.TotalComplete == 1)
+            ObscuredPrefs.SetInt(PlayerData.ACHIEVEMENT_COMPLETE, GameData.TotalComplete);
+            if (GameData.TotalComplete == 1)
             {
                 Social.ReportProgress("ACHIEVEMENT_ID_COMPLETE_1", 100.0f, AchievementReport);
             }
-            else if ((int)GameData.TotalComplete == 3)
+            else if (GameData.TotalComplete == 3)
             {
                 Social.ReportProgress("ACHIEVEMENT_ID_COMPLETE_3", 100.0f, AchievementReport);
             }
-            else if ((int)GameData.TotalComplete == 5)
+            else if (GameData.TotalComplete == 5)
             {
                 Social.ReportProgress("ACHIEVEMENT_ID_COMPLETE_5", 100.0f, AchievementReport);
             }
-            else if ((int)GameData.TotalComplete == 10)
+            else if (GameData.TotalComplete == 10)
             {
                 Social.ReportProgress("ACHIEVEMENT_ID_COMPLETE_10", 100.0f, AchievementReport);
             }
@@ -1994,28 +1994,28 @@ public class QuizManager : MonoBehaviour
             if (_wrongCount <= 0)
             {
                 AudioManager.Instance.PlayPerfectAudio();
-                GameData.Score = (ObscuredLong)((long)GameData.Score + HangmanCompletePoint[0]);
-                GameData.TotalScore = (ObscuredLong)((long)GameData.TotalScore + HangmanCompletePoint[0]);
+                GameData.Score += HangmanCompletePoint[0];
+                GameData.TotalScore += HangmanCompletePoint[0];
                 // The score is raised first, so the animation starts from the value before the
                 // points.
-                RefreshScoreText((long)GameData.Score - HangmanCompletePoint[0]);
+                RefreshScoreText(GameData.Score - HangmanCompletePoint[0]);
                 _perfectCount++;
                 OnQuestionFinishedPerfect();
             }
             else if (_wrongCount <= 2)
             {
                 AudioManager.Instance.PlayNotPerfectAudio();
-                GameData.Score = (ObscuredLong)((long)GameData.Score + HangmanCompletePoint[1]);
-                GameData.TotalScore = (ObscuredLong)((long)GameData.TotalScore + HangmanCompletePoint[1]);
-                RefreshScoreText((long)GameData.Score - HangmanCompletePoint[1]);
+                GameData.Score += HangmanCompletePoint[1];
+                GameData.TotalScore += HangmanCompletePoint[1];
+                RefreshScoreText(GameData.Score - HangmanCompletePoint[1]);
                 OnQuestionFinished();
             }
             else
             {
                 AudioManager.Instance.PlayNotPerfectAudio();
-                GameData.Score = (ObscuredLong)((long)GameData.Score + HangmanCompletePoint[2]);
-                GameData.TotalScore = (ObscuredLong)((long)GameData.TotalScore + HangmanCompletePoint[2]);
-                RefreshScoreText((long)GameData.Score - HangmanCompletePoint[2]);
+                GameData.Score += HangmanCompletePoint[2];
+                GameData.TotalScore += HangmanCompletePoint[2];
+                RefreshScoreText(GameData.Score - HangmanCompletePoint[2]);
                 OnQuestionFinished();
             }
             AnimationManager.Instance.ExitPowerUpEffect(2);
@@ -2041,26 +2041,26 @@ public class QuizManager : MonoBehaviour
         if (_wrongCount <= 0)
         {
             AudioManager.Instance.PlayPerfectAudio();
-            GameData.Score = (ObscuredLong)((long)GameData.Score + ChoiceCompletePoint[0]);
-            GameData.TotalScore = (ObscuredLong)((long)GameData.TotalScore + ChoiceCompletePoint[0]);
-            RefreshScoreText((long)GameData.Score - ChoiceCompletePoint[0]);
+            GameData.Score += ChoiceCompletePoint[0];
+            GameData.TotalScore += ChoiceCompletePoint[0];
+            RefreshScoreText(GameData.Score - ChoiceCompletePoint[0]);
             OnQuestionFinishedPerfect();
             _perfectCount++;
         }
         else if (_wrongCount <= 2)
         {
             AudioManager.Instance.PlayNotPerfectAudio();
-            GameData.Score = (ObscuredLong)((long)GameData.Score + ChoiceCompletePoint[1]);
-            GameData.TotalScore = (ObscuredLong)((long)GameData.TotalScore + ChoiceCompletePoint[1]);
-            RefreshScoreText((long)GameData.Score - ChoiceCompletePoint[1]);
+            GameData.Score += ChoiceCompletePoint[1];
+            GameData.TotalScore += ChoiceCompletePoint[1];
+            RefreshScoreText(GameData.Score - ChoiceCompletePoint[1]);
             OnQuestionFinished();
         }
         else
         {
             AudioManager.Instance.PlayNotPerfectAudio();
-            GameData.Score = (ObscuredLong)((long)GameData.Score + ChoiceCompletePoint[2]);
-            GameData.TotalScore = (ObscuredLong)((long)GameData.TotalScore + ChoiceCompletePoint[2]);
-            RefreshScoreText((long)GameData.Score - ChoiceCompletePoint[2]);
+            GameData.Score += ChoiceCompletePoint[2];
+            GameData.TotalScore += ChoiceCompletePoint[2];
+            RefreshScoreText(GameData.Score - ChoiceCompletePoint[2]);
             OnQuestionFinished();
         }
         AnimationManager.Instance.ExitPowerUpEffect(2);
@@ -2134,9 +2134,9 @@ public class QuizManager : MonoBehaviour
     /// </summary>
     public void ResetSaveData()
     {
-        long orignalScore = (long)GameData.Score;
-        GameData.Score = (ObscuredLong)(0L);
-        GameData.TotalScore = (ObscuredLong)(0L);
+        long orignalScore = GameData.Score;
+        GameData.Score = 0;
+        GameData.TotalScore = 0;
         RefreshScoreText(orignalScore);
         SaveLoadHangman.ClearData();
     }
