@@ -203,7 +203,7 @@ public class LiveManager : MonoBehaviour
 
     private void CheckAudioForCurrentLive()
     {
-        // Half the maximum is compared as a double, so an odd MaxLive works. The critical-life
+        // A fifth of the maximum is compared as a double, so no fraction is lost. The critical-life
         // sound starts at or below 20% of the maximum.
         if (CurrentLive <= (MaxLive * 0.2))
         {

@@ -417,8 +417,9 @@ public class SpeechBubbleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks which of the three slots to show: 25% all three (75-99), 12% each for slots 1+2, 1+3
-    /// and 2+3, 12% slot 3 alone (28-39), 14% slot 2 alone (14-27) and 14% slot 1 alone (0-13).
+    /// Picks which of the three slots to show: 25% all three (75-99), 11% slots 1+2 (64-74), 12%
+    /// each for 1+3 and 2+3, 12% slot 3 alone (28-39), 14% slot 2 alone (14-27) and 14% slot 1
+    /// alone (0-13).
     /// Always shows at least one.
     /// </summary>
     private void CountBubblesChance(GameObject[] bubbles, 
