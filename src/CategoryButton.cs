@@ -331,7 +331,7 @@ public class CategoryButton : MonoBehaviour {
       JSONObject json = new JSONObject(www.text);
       Debug.Log("JSON: " + url + "ResultCount: " + json["resultCount"].n);
       if (json["resultCount"].n > 0) {
-        json = new JSONObject(www.text)["results"][0];
+        json = json["results"][0];
         if (json.HasField("previewUrl")) {
         }
         else {
